@@ -100,7 +100,8 @@ public sealed class WindowWatcher : IDisposable
     public static bool CloseMessageBoxes(WindowWatcher w, Form form)
     {
         if (!form.GetType().Name.Contains("MessageBox")) return false;
-        w.Seen.Add(form.Text + ": " + string.Join(" ", form.Controls.Cast<Control>().Select(c => c.Text)));
+        var text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        w.Seen.Add(form.Text + ": " + (text == null ? "" : (string)text.GetValue(form)));
         form.Close();
         return true;
     }

@@ -64,14 +64,15 @@ namespace BeltaLia
             }
             if( m_hMesMutex != null )
             {
-                Lib.CloseHandle( m_hMesMutex );
+                Module1.CloseHandle( m_hMesMutex );
                 m_hMesMutex = null;
             }
             if( m_hMutex != null )
             {
-                Lib.CloseHandle( m_hMutex );
+                Module1.CloseHandle( m_hMutex );
                 m_hMutex = null;
             }
+            ReleaseMutex();
             m_isDisposing = true;
         }
         
@@ -81,7 +82,7 @@ namespace BeltaLia
             int iLen;
             
             iLen = dstFile.Length;
-            if( ( iLen == 0 ) || ( iLen > Lib.MAX_PATH ) )
+            if( ( iLen == 0 ) || ( iLen > Module1.MAX_PATH ) )
             {
                 m_nErrorCode = 3008;
                 return false;
@@ -126,7 +127,7 @@ namespace BeltaLia
             }
             
             iLen = srcFile.Length;
-            if( ( iLen == 0 ) || ( iLen > Lib.MAX_PATH ) )
+            if( ( iLen == 0 ) || ( iLen > Module1.MAX_PATH ) )
             {
                 m_nErrorCode = 3008;
                 return false;
@@ -184,7 +185,7 @@ namespace BeltaLia
         {
             if( m_nErrorCode != 0 )
             {   
-                Lib.ViewMessage( m_nErrorCode );
+                Module1.ViewMessage( m_nErrorCode );
             }
         }
         #endregion
