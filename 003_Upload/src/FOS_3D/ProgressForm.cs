@@ -143,6 +143,11 @@ namespace FOS_3D
 				
 			}
 			
+			void PathName_Paint(object sender, PaintEventArgs e)
+			{
+				// PathName.Text holds the path from the template, and the label draws it itself.
+			}
+			
 			void Form_Shown(object sender, EventArgs e)
 			{
 				// The worker starts on Shown so the dialog is visible before the upload begins.
@@ -197,8 +202,12 @@ namespace FOS_3D
 			
 			void Job_Completed(object sender, RunWorkerCompletedEventArgs e) {
 	
-				if (e.Error != null)
-					throw e.Error;	// Caught by UploadContext.ThreadException event handler
+				if (e.Error != null) {
+					// Handed to the UploadContext.ThreadException event handler; a throw from here
+					// would not reach it under Mono, which keeps exceptions of posted callbacks.
+					Application.OnThreadException(e.Error);
+					return;
+				}
 				
 				_context.Done(e.Cancelled);
 				Close();

@@ -331,10 +331,14 @@ namespace fpv7uploader_facebook
 		///<permission cref="System.Security.PermissionSet">Everyone can access.</permission>
 		private void Job_Completed(object sender, RunWorkerCompletedEventArgs e)
 		{
-			// An exception from the upload is rethrown on the UI thread, and Done and Close are
+			// An exception from the upload is handed to the ThreadException handler on the UI
+			// thread (a throw from here would not reach it under Mono), and Done and Close are
 			// then skipped.
 			if (e.Error != null)
-				throw e.Error;
+			{
+				Application.OnThreadException(e.Error);
+				return;
+			}
 			
 			// Cancelled is true both for a user cancel and for Upload returning false.
 			_context.Done(e.Cancelled);
