@@ -72,9 +72,10 @@ public sealed class StandIn : IDisposable
         return log;
     }
 
-    public static string[] Opened(string log)
+    /// <summary>The URLs handed on so far, waiting (a while) until there are count of them.</summary>
+    public static string[] Opened(string log, int count = 1)
     {
-        for (int i = 0; i < 30 && File.ReadAllText(log).Length == 0; i++) Thread.Sleep(100);
+        for (int i = 0; i < 30 && File.ReadAllLines(log).Length < count; i++) Thread.Sleep(100);
         return File.ReadAllLines(log);
     }
 }

@@ -663,10 +663,16 @@ namespace CYNENO
                     break;
             }
 
+            // A GET request carries its parameters in the query string, not in a body.
+            if (methodType == "GET")
+            {
+                wk.Append("?").Append(param);
+            }
             request = WebRequest.Create(wk.ToString()) as HttpWebRequest;
             request.Method = methodType;
             request.ContentType = "application/json";
             byte[] paramBytes = Encoding.UTF8.GetBytes(param);
+            if (methodType != "GET")
             request.ContentLength = paramBytes.LongLength;
             request.ServicePoint.Expect100Continue = false;
 
@@ -679,6 +685,7 @@ namespace CYNENO
 
             // 送信先の準備ができるまで待機
             reqStream = null;
+            if (methodType != "GET")
             try
             {
                 reqStream = request.GetRequestStream();
@@ -982,7 +989,7 @@ namespace CYNENO
                 memStream = new MemoryStream(Encoding.UTF8.GetBytes(responseStr));
                 errorData = ser.ReadObject(memStream) as ErrorResponse2;
 
-                if (errorData.error != null || errorData.error == "true")
+                if (errorData.error != null && errorData.error == "true")
                 {
                     throw new Exception(errorData.data.message);
                 }

@@ -236,6 +236,53 @@ namespace Upload
             return nhoge;
         }
 
+        /// <summary>
+        /// 写真の準備: when rotate, an upright copy by the EXIF orientation; when the longest side is
+        /// over limit, a copy resized by ResizeFile; File then names the copy. Last the thumbnail.
+        /// </summary>
+        /// <param name="tmpdir">コピーの場所</param>
+        /// <param name="rotate">EXIFの向きで回転</param>
+        /// <param name="limit">長い方の上限（0: なし）</param>
+        public void Prepare(DirectoryInfo tmpdir, bool rotate, int limit)
+        {
+            if (rotate)
+            {
+                using (Image image = Image.FromFile(_finfo.FullName))
+                {
+                    RotateFlipType turn = RotateFlipType.RotateNoneFlipNone;
+                    foreach (System.Drawing.Imaging.PropertyItem pi in image.PropertyItems)
+                    {
+                        // 0x0112: Exif Orientation; 3, 6 and 8 are turned by 180, 90 and 270 degrees.
+                        if (pi.Id == 0x0112 && pi.Value.Length >= 2)
+                        {
+                            int orientation = pi.Value[0] | pi.Value[1] << 8;
+                            turn = orientation == 3 ? RotateFlipType.Rotate180FlipNone
+                                : orientation == 6 ? RotateFlipType.Rotate90FlipNone
+                                : orientation == 8 ? RotateFlipType.Rotate270FlipNone : turn;
+                        }
+                    }
+                    if (turn != RotateFlipType.RotateNoneFlipNone)
+                    {
+                        string turned = RenameFilename(_finfo.Name, tmpdir.FullName);
+                        image.RotateFlip(turn);
+                        image.RemovePropertyItem(0x0112);
+                        image.Save(turned, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        _finfo = new FileInfo(turned);
+                    }
+                }
+            }
+            if (limit > 0)
+            {
+                _finfo = new FileInfo(ResizeFile(_finfo.FullName, tmpdir.FullName));
+            }
+            using (Image image = Image.FromFile(_finfo.FullName))
+            {
+                // 縦横比を保って THUMB_WIDTH x THUMB_HEIGHT に収める
+                double scale = Math.Min((double)THUMB_WIDTH / image.Width, (double)THUMB_HEIGHT / image.Height);
+                _thumb = new Bitmap(image, Math.Max(1, (int)(image.Width * scale)), Math.Max(1, (int)(image.Height * scale)));
+            }
+        }
+
         public static string RenameFilename(string orgFileName, string tmpdir)
         {
             string nhoge = null;

@@ -61,6 +61,48 @@ namespace Upload
 
         #region Methods
 
+        /// <summary>
+        /// 写真の準備を開始: a worker thread prepares each photo in turn (PhotoFile.Prepare), and
+        /// Safe(index) waits for the photo at index.
+        /// </summary>
+        /// <param name="rotate">turn each photo upright by its EXIF orientation</param>
+        /// <param name="limit">the longest side, in pixels, a photo may keep (0: no limit)</param>
+        public void Start(bool rotate, int limit)
+        {
+            _rotate = rotate;
+            _limit = limit;
+            _done = 0;
+            _wait = new AutoResetEvent(false);
+            _thread = new Thread(Prepare);
+            _thread.IsBackground = true;
+            _thread.Start();
+        }
+
+        private void Prepare()
+        {
+            for (int i = 0; i < Count && _thread != null; i++)
+            {
+                try
+                {
+                    this[i].Prepare(_tmpdir, _rotate, _limit);
+                }
+                catch (Exception e)
+                {
+                    this[i].Error = e;
+                }
+                Monitor.Enter(this);
+                try
+                {
+                    _done = i + 1;
+                    _wait.Set();
+                }
+                finally
+                {
+                    Monitor.Exit(this);
+                }
+            }
+        }
+
         public PhotoFile Safe(int index)
         {
             while (_thread != null)
