@@ -1,0 +1,19 @@
+using System;
+
+namespace Upload
+{
+    public partial class VideoFiles
+    {
+        /// <summary>
+        /// Releases each video and the picture-information library.
+        /// </summary>
+        private void fh()
+        {
+            foreach (VideoFile video in this)
+            {
+                video.Dispose();
+            }
+            Module1.FFExifTerm();
+        }
+    }
+}
