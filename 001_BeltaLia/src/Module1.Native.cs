@@ -1,5 +1,6 @@
 // The native half of the mixed C++ module that Module1 belongs to: the functions, data and types it
 // points at live in native code and are only declared here, the way Module1 declares its others.
+// Beside them, the two members Module1's callers read: MAX_PATH and the messages of ViewMessage.
 internal partial class Module1
 {
     /// <summary>The longest path, in characters, that the converter takes.</summary>

@@ -16,9 +16,7 @@ public class MovieEffectTests
     public static string Movie(int seconds)
     {
         string path = Path.Combine(Folder, "movie" + seconds + ".avi");
-        if (!File.Exists(path))
-            Process.Start(new ProcessStartInfo("ffmpeg", "-v error -y -f lavfi -i testsrc=size=320x240:rate=25 -t " + seconds + " -c:v mpeg4 " + path) { UseShellExecute = false }).WaitForExit();
-        return path;
+        return File.Exists(path) ? path : TestFiles.Movie(path, seconds);
     }
 
     /// <summary>The first frame of a movie as a picture.</summary>

@@ -38,16 +38,7 @@ public class IxviVanTests : IDisposable
         manager.Initialize("IxviVan.frs");
     }
 
-    string Jpeg(string name, int width, int height)
-    {
-        string path = Path.Combine(photos, name);
-        using (Bitmap b = new Bitmap(width, height))
-        {
-            using (Graphics g = Graphics.FromImage(b)) g.Clear(Color.SteelBlue);
-            b.Save(path, ImageFormat.Jpeg);
-        }
-        return path;
-    }
+    string Jpeg(string name, int width, int height) { return TestFiles.Jpeg(Path.Combine(photos, name), width, height); }
 
     static T Find<T>(Form form, string name) where T : Control { return (T)form.Controls.Find(name, true).Single(); }
 

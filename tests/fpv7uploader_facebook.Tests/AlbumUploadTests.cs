@@ -23,23 +23,9 @@ public class AlbumUploadTests : IDisposable
 
     Service Service() { return new Service { GraphApi = graph.Url + "/", FqlApi = graph.Url + "/fql" }; }
 
-    string Jpeg(string name, int width, int height)
-    {
-        string path = Path.Combine(files, name);
-        using (Bitmap b = new Bitmap(width, height))
-        {
-            using (Graphics g = Graphics.FromImage(b)) g.Clear(Color.Orange);
-            b.Save(path, ImageFormat.Jpeg);
-        }
-        return path;
-    }
+    string Jpeg(string name, int width, int height) { return TestFiles.Jpeg(Path.Combine(files, name), width, height); }
 
-    static string Movie(string folder)
-    {
-        string path = Path.Combine(folder, "clip.avi");
-        Process.Start(new ProcessStartInfo("ffmpeg", "-v error -y -f lavfi -i testsrc=size=320x240:rate=10 -t 1 -c:v mpeg4 " + path) { UseShellExecute = false }).WaitForExit();
-        return path;
-    }
+    static string Movie(string folder) { return TestFiles.Movie(Path.Combine(folder, "clip.avi"), 1); }
 
     static T Find<T>(Form form, string name) where T : Control { return (T)form.Controls.Find(name, true).Single(); }
 

@@ -237,12 +237,12 @@ namespace Upload
         }
 
         /// <summary>
-        /// 写真の準備: when rotate, an upright copy by the EXIF orientation; when the longest side is
-        /// over limit, a copy resized by ResizeFile; File then names the copy. Last the thumbnail.
+        /// 写真の準備: when rotate, an upright copy by the EXIF orientation; when limit is set, a copy
+        /// that ResizeFile keeps within 1024 px; File then names the copy. Last the thumbnail.
         /// </summary>
         /// <param name="tmpdir">コピーの場所</param>
         /// <param name="rotate">EXIFの向きで回転</param>
-        /// <param name="limit">長い方の上限（0: なし）</param>
+        /// <param name="limit">0以外: 長い方を1024pxまで（ResizeFile）</param>
         public void Prepare(DirectoryInfo tmpdir, bool rotate, int limit)
         {
             if (rotate)

@@ -66,7 +66,7 @@ namespace Upload
         /// Safe(index) waits for the photo at index.
         /// </summary>
         /// <param name="rotate">turn each photo upright by its EXIF orientation</param>
-        /// <param name="limit">the longest side, in pixels, a photo may keep (0: no limit)</param>
+        /// <param name="limit">non-zero: each photo is kept within ResizeFile's 1024 px (0: as it is)</param>
         public void Start(bool rotate, int limit)
         {
             _rotate = rotate;
