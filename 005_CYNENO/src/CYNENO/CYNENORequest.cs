@@ -673,7 +673,9 @@ namespace CYNENO
             request.ContentType = "application/json";
             byte[] paramBytes = Encoding.UTF8.GetBytes(param);
             if (methodType != "GET")
-            request.ContentLength = paramBytes.LongLength;
+            {
+                request.ContentLength = paramBytes.LongLength;
+            }
             request.ServicePoint.Expect100Continue = false;
 
             if (!string.IsNullOrEmpty(sessid) && !string.IsNullOrEmpty(session_name))
@@ -686,20 +688,22 @@ namespace CYNENO
             // 送信先の準備ができるまで待機
             reqStream = null;
             if (methodType != "GET")
-            try
-            {
-                reqStream = request.GetRequestStream();
-                reqStream.Write(paramBytes, 0, paramBytes.Length);
-            }
-            finally
             {
                 try
                 {
-                    reqStream.Close();
+                    reqStream = request.GetRequestStream();
+                    reqStream.Write(paramBytes, 0, paramBytes.Length);
                 }
-                catch (Exception __e)
+                finally
                 {
-                    reqStream = null;
+                    try
+                    {
+                        reqStream.Close();
+                    }
+                    catch (Exception __e)
+                    {
+                        reqStream = null;
+                    }
                 }
             }
 

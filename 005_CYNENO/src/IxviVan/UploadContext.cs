@@ -44,11 +44,6 @@ namespace IxviVan
 			MainForm.Show();
 		}
 
-		public PhotoFiles Photos
-		{
-			get { return _photos; }
-		}
-
 		/// <summary>
 		/// The text for id from System/IxviVan.frs.
 		/// </summary>
@@ -127,7 +122,8 @@ namespace IxviVan
 		{
 			string path = AccountPath();
 			if (account == null) {
-				File.Delete(path);
+				if (File.Exists(path))
+					File.Delete(path);
 				return;
 			}
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
