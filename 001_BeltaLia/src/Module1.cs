@@ -1387,10 +1387,10 @@ internal partial class Module1
 
     internal static unsafe uint ScaleWidth(CMovieCore* movieCore, uint dwSrcHeight, uint dwSrcWidth, uint dwDstHeight)
     {
-        // Returns dwSrcWidth * dwSrcHeight / dwDstHeight, rounded half up. Example: height 480,
-        // width 640 and target height 240 give ratio 2.0 and a result of 1280. A dwDstHeight of 0
-        // makes the ratio infinite or NaN before the cast.
-        double ratio = (double)dwSrcHeight / (double)dwDstHeight;
+        // Returns dwSrcWidth * dwDstHeight / dwSrcHeight, rounded half up, so the aspect ratio
+        // stays. Example: height 480, width 640 and target height 240 give ratio 0.5 and a result
+        // of 320. A dwSrcHeight of 0 makes the ratio infinite or NaN before the cast.
+        double ratio = (double)dwDstHeight / (double)dwSrcHeight;
         return (uint)(int)(dwSrcWidth * ratio + 0.5);
     }
 

@@ -44,7 +44,7 @@ namespace CyviTo
                 List<String> resList = new List<String>();
                 
                 // サーバURLの生成
-                Uri serverQryUrl = new Uri(url + Resources.QAPP + app + Resources.QCG + cg + Resources.QGD + gd);
+                Uri serverQryUrl = new Uri(url + Resources.QAPP + Uri.EscapeDataString(app) + Resources.QCG + Uri.EscapeDataString(cg) + Resources.QGD + Uri.EscapeDataString(gd));
 
                 // サーバⅠ／Ｆを実行
                 HttpWebRequest httpReq = (HttpWebRequest)WebRequest.Create(serverQryUrl);
@@ -55,22 +55,23 @@ namespace CyviTo
                 using (StreamReader sr = new StreamReader(
                                          httpResp.GetResponseStream() , Encoding.UTF8))
                 {
-                    // Peek returns -1 at end of stream, so every line including an empty last one
-                    // is collected before parsing.
-                    while (sr.Peek() > -1)
+                    // ReadLine returns null only at the end of the stream, so every line is
+                    // collected before parsing, however the answer arrives.
+                    string line;
+                    while ((line = sr.ReadLine()) != null)
                     {
-                        resList.Add(sr.ReadLine());
+                        resList.Add(line);
                     }
                 }
 
                 // resList[0]にResult , resList[1]にSessionが入っている
 
                 // resList[0]には "Result=0"のような形式の文字列が入っている
-                if(resList[0].Length > 0 && resList[0].IndexOf(RESULT) == 0)
+                if(resList.Count > 0 && resList[0].Length > 0 && resList[0].IndexOf(RESULT) == 0)
                 {
                     // Only the "Session=" text is removed; everything else on the second line,
                     // including any leading or trailing characters, becomes the stored session id.
-                    // An empty-line-only response leaves no index 1 and throws.
+                    // A response of the Result line alone leaves no index 1 and throws.
                     sessionID = Regex.Replace( resList[1] , SESSION , "" );
 
                     // For "Result=0" this returns 0; a non-numeric remainder makes int.Parse

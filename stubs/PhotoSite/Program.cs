@@ -2,7 +2,7 @@
 // here), and for the site's pages that IxviVan opens. A small HttpListener server on 127.0.0.1:
 //   POST /cyneno/system/connect.json            a new anonymous session
 //   POST /cyneno/zaltania/login.json            username/password; a wrong one is HTTP 401 Unauthorized
-//   POST /cyneno/zaltania.json                  registers an account (email, password)
+//   POST /cyneno/zaltania.json                  registers an account (email, password, country)
 //   GET  /cyneno/zaltania.{echo,gallery,models,reviews}/retrieve.json
 //   POST /cyneno/zaltania.uploadimage.json      a base64 photo, kept in FOLDER/<uid>/
 //   GET  any other path                         a small HTML page; /gallery lists the uploaded photos
@@ -56,10 +56,10 @@ namespace PhotoSite
             }
         }
 
-        static Dictionary<string, object> Register(string email, string password)
+        static Dictionary<string, object> Register(string email, string password, string country = null)
         {
             Dictionary<string, object> user = new Dictionary<string, object> {
-                { "uid", (accounts.Count + 1).ToString() }, { "mail", email }, { "name", email.Split('@')[0] },
+                { "uid", (accounts.Count + 1).ToString() }, { "mail", email }, { "name", email.Split('@')[0] }, { "profile_country", country },
                 { "created", ((long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds).ToString() }, { "language", "en" } };
             accounts[email] = user;
             passwords[email] = password;
@@ -120,7 +120,7 @@ namespace PhotoSite
                 case "zaltania.register":
                     if (accounts.ContainsKey(Value(q, "email")))
                         return Error("The e-mail address is already registered.");
-                    return Reply(Register(Value(q, "email"), Value(q, "password")));
+                    return Reply(Register(Value(q, "email"), Value(q, "password"), Value(q, "country")));
                 case "zaltania.echo":
                     return Reply(new Dictionary<string, object> { { "message", Value(q, "message") } });
                 case "zaltania.models":

@@ -166,14 +166,17 @@ public class IxviVanTests : IDisposable
         SystemConnectData connect = CYNENORequest.executeSystemConnect();
         Assert.NotEmpty(connect.sessid);
         UserData user = CYNENORequest.executeZaltaniaRegister(connect.sessid, connect.session_name, "new@example.com", "pw", "JPN", null);
-        Assert.Equal("new@example.com", user.mail);
+        Assert.Equal(new[] { "new@example.com", "JPN" }, new[] { user.mail, user.profile_country });
         Assert.Equal("The e-mail address is already registered.", Assert.ThrowsAny<Exception>(() =>
             CYNENORequest.executeZaltaniaRegister(connect.sessid, connect.session_name, "new@example.com", "pw", "JPN", null)).Message);
 
         SystemConnectData login = CYNENORequest.executeZaltaniaLogin(connect.sessid, connect.session_name, "new@example.com", "pw");
         Assert.Equal("new@example.com", login.user.mail);
+        CYNENORequest.executeZaltaniaRegister(connect.sessid, connect.session_name, "quote@example.com", "say \"hi\" \\o/", "JPN", null);
+        Assert.Equal("quote@example.com", CYNENORequest.executeZaltaniaLogin(connect.sessid, connect.session_name, "quote@example.com", "say \"hi\" \\o/").user.mail);
         string s = login.sessid, n = login.session_name;
         Assert.Equal("hello", CYNENORequest.executeZaltaniaEcho(s, n, "hello").message);
+        Assert.Equal("Tom & Jerry = 2", CYNENORequest.executeZaltaniaEcho(s, n, "Tom & Jerry = 2").message);
         ModelsData[] models = CYNENORequest.executeZaltaniaModels(s, n);
         Assert.Equal(2, models.Length);
         Assert.Equal("Depth without glasses", CYNENORequest.executeZaltaniaReviews(s, n, int.Parse(models[0].nid)).Single().title);

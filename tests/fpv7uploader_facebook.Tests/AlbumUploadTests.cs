@@ -102,6 +102,17 @@ public class AlbumUploadTests : IDisposable
     }
 
     [Fact]
+    public void ANewAlbumKeepsTheAccountsCustomPrivacy()
+    {
+        using (StandIn custom = new StandIn("GraphApi", "local-token", "CUSTOM"))
+        {
+            Service service = new Service { GraphApi = custom.Url + "/", FqlApi = custom.Url + "/fql" };
+            Run(service, "local-token", new[] { Jpeg("a.jpg", 64, 48) }, form => Find<Button>(form, "CreateAlbumButton").PerformClick());
+            Assert.Equal(4, new Session(service, "local-token").GetAlbums().Single(a => a.Name.StartsWith("Photos ")).Privacy);
+        }
+    }
+
+    [Fact]
     public void AnExistingAlbumShowsItsValuesReadOnlyAndTakesThePhotos()
     {
         string place = null, who = null;
@@ -155,11 +166,11 @@ public class AlbumUploadTests : IDisposable
     {
         Run(Service(), "local-token", new[] { Movie(files) }, form =>
         {
-            Find<TextBox>(form, "Description").Text = "Moving pictures";
+            Find<TextBox>(form, "Description").Text = "Moving pictures & sound";
             Find<Button>(form, "CreateAlbumButton").PerformClick();
         });
         Assert.Equal(File.ReadAllBytes(Path.Combine(files, "clip.avi")), File.ReadAllBytes(Path.Combine(graph.Folder, "videos", "clip.avi")));
-        Assert.Equal("clip\nMoving pictures\n", File.ReadAllText(Path.Combine(graph.Folder, "videos", "clip.avi.txt")));
+        Assert.Equal("clip\nMoving pictures & sound\n", File.ReadAllText(Path.Combine(graph.Folder, "videos", "clip.avi.txt")));
     }
 
     [Fact]

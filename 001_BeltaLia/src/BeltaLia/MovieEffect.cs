@@ -73,33 +73,38 @@ namespace BeltaLia
 
                 obj1 = new MovieEffectManager();
 
-                // ϊ
-                bool bRes = obj1.MovieConvert(srcFile, rotate, effectFlag, filter, dstFile);
-                // G[R[hۑ
-                m_lastError = obj1.GetErrorCode();
-
-                // Failure maps to -1 and success to 0. The detailed cause is kept separately in
-                // m_lastError.
-                if (bRes == false)
+                try
                 {
-                    iRes = -1;
-                    // A message is shown to the user on every failure, so this method must run
-                    // where a window can be shown.
-                    obj1.ShowErrorMessage();
+                    // ϊ
+                    bool bRes = obj1.MovieConvert(srcFile, rotate, effectFlag, filter, dstFile);
+                    // G[R[hۑ
+                    m_lastError = obj1.GetErrorCode();
+
+                    // Failure maps to -1 and success to 0. The detailed cause is kept separately in
+                    // m_lastError.
+                    if (bRes == false)
+                    {
+                        iRes = -1;
+                        // A message is shown to the user on every failure, so this method must run
+                        // where a window can be shown.
+                        obj1.ShowErrorMessage();
+                    }
+                    else
+                    {
+                        iRes = 0;
+                    }
                 }
-                else
+                finally
                 {
-                    iRes = 0;
-                }
+                    // ۑ
+                    obj1.Terminate();
 
-                // ۑ
-                obj1.Terminate();
-
-                // obj1 was assigned just above, so this check always passes. Terminate runs before
-                // Dispose.
-                if (obj1 != null)
-                {
-                    ((IDisposable)obj1).Dispose();
+                    // obj1 was assigned before the try, so this check always passes. Terminate runs
+                    // before Dispose, also when the conversion throws.
+                    if (obj1 != null)
+                    {
+                        ((IDisposable)obj1).Dispose();
+                    }
                 }
 
                 System.Diagnostics.Debug.WriteLine("Run End");

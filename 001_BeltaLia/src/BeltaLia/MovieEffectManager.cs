@@ -34,7 +34,16 @@ namespace BeltaLia
         }
         protected virtual void Dispose(Boolean disposing)
         {
-            if( disposing ) Terminate();
+            if( disposing )
+            {
+                Terminate();
+                // MovieConvert disposes the dialog once it has shown; a refused input leaves it here.
+                if( dlg != null )
+                {
+                    dlg.Dispose();
+                    dlg = null;
+                }
+            }
         }
 
         public void Dispose()

@@ -168,6 +168,7 @@ namespace CYNENO
             requestDic = CYNENORequest.createCommonParam("zaltania.register", sessid);
             requestDic.Add("email", email);
             requestDic.Add("password", password);
+            requestDic.Add("country", country);
 
             if (option != null && 0 < option.Count)
             {
@@ -496,7 +497,7 @@ namespace CYNENO
             Exception e = null;
 
             rm = BelveDorManager.GetInstance();
-            apiuurl = "http://www.photoservice.example/cyneno";
+            apiuurl = "https://www.photoservice.example/cyneno";
             if (rm.GetString("APIURL") != "")
             {
                 apiuurl = rm.GetString("APIURL");
@@ -619,7 +620,7 @@ namespace CYNENO
 
             BelveDorManager rm;
             rm = BelveDorManager.GetInstance();
-            apiuurl = "http://www.photoservice.example/cyneno";
+            apiuurl = "https://www.photoservice.example/cyneno";
             if (rm.GetString("APIURL") != "")
             {
                 apiuurl = rm.GetString("APIURL");
@@ -818,7 +819,7 @@ namespace CYNENO
             foreach (string _key in requestDic.Keys)
             {
                 key = _key;
-                wk.Append(key).Append("=").Append(requestDic[key]).Append("&");
+                wk.Append(key).Append("=").Append(Uri.EscapeDataString(Convert.ToString(requestDic[key]))).Append("&");
             }
             
             char[] delimiter = { '&' };
@@ -864,7 +865,7 @@ namespace CYNENO
                 }
                 else
                 {
-                    wk.Append("\"").Append(key).Append("\"").Append(":").Append("\"").Append(requestDic[key]).Append("\"").Append(",");
+                    wk.Append("\"").Append(key).Append("\"").Append(":").Append("\"").Append(Convert.ToString(requestDic[key]).Replace("\\", "\\\\").Replace("\"", "\\\"")).Append("\"").Append(",");
                 }
             }
 

@@ -179,15 +179,18 @@ namespace Upload
                 //--1024を超えている場合のみリサイズする
                 if ((orgw > 1024) || (orgh > 1024))
                 {
+                    sw.Position = 0;
                     image = Image.FromStream(sw) as Bitmap;
 
                     // 指定サイズに、ビットマップのリサイズ
                     resize = ResizeBitmap(image, orgw, orgh);
+                    image.Dispose();
                     // 保存用の出力ストリームを作成する。
                     //出力ファイル名のデータがあれば、出力ファイル名を設定
                     //なければ、入力ファイル名から任意の名前（末尾に１足したファイル）を作る（1028まで）
                     sw = new MemoryStream();
                     resize.Save(sw, oimg.RawFormat);
+                    resize.Dispose();
 
                     nhoge = RenameFilename(orgFileName, tmpdir);
 
@@ -213,10 +216,13 @@ namespace Upload
                         workms.Write(buff, 0, readLen);
                     }
 
+                    workms.Position = 0;
                     resize2 = Image.FromStream(workms) as Bitmap;
 
                     // とりあえずリサイズしたファイル名として一時フォルダに保存。
                     resize2.Save(nhoge, oimg.RawFormat);
+                    resize2.Dispose();
+                    workms.Close();
 
                 }
             }
@@ -225,12 +231,13 @@ namespace Upload
                 try
                 {
                     // ストリームをクローズする。
-                    ms.Close();
+                    sw.Close();
                 }
                 catch (Exception __e)
                 {
-                    ms = null;
+                    sw = null;
                 }
+                oimg.Dispose();
             }
 
             return nhoge;
@@ -350,6 +357,7 @@ namespace Upload
             graph = System.Drawing.Graphics.FromImage(bitmap);
             graph.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
             graph.DrawImage(image, 0, 0, nw, nh);
+            graph.Dispose();
 
             //Exifの書き換え
             for (int i = 0; i < image.PropertyItems.Length; i++)

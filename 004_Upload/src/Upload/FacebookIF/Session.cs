@@ -109,9 +109,8 @@ namespace Upload.FacebookIF {
 			q.Add ("name", album.Name);
 			q.Add ("message", album.Description);
 			q.Add ("location", album.Location);
-			// Only indexes 0 to 3 pass, so CUSTOM and out-of-range values fall back to 0
-			// (EVERYONE).
-			int idx = album.Privacy >= 0 && album.Privacy < Privacy.Length - 1 ? album.Privacy : 0;
+			// Indexes 0 to 4 pass, CUSTOM included; out-of-range values fall back to 0 (EVERYONE).
+			int idx = album.Privacy >= 0 && album.Privacy < Privacy.Length ? album.Privacy : 0;
 			q.Add ("privacy", "{\"value\":\"" + Privacy [idx] + "\"}");
 
 			res = JsonParser.Unquote (Post ("me/albums", q));
@@ -189,7 +188,7 @@ namespace Upload.FacebookIF {
 				if (string.IsNullOrEmpty (q [key])) {
 					continue;
 				}
-				api += "&" + key + "=" + Uri.EscapeUriString (q [key]);
+				api += "&" + key + "=" + Uri.EscapeDataString (q [key]);
 			}
 			return api;
 		}
