@@ -85,8 +85,8 @@ public class MovieEffectTests
             WindowWatcher[] seen = new WindowWatcher[1];
             Assert.Equal(-1, RunClosingMessages(seen, () => effect.Run(c.Item1, c.Item2, c.Item3, c.Item4, c.Item5)));
             Assert.Equal(c.Item6, effect.GetLastErrorCode());
-            Assert.Equal(new[] { Module1.GetResourceString("MSG_NO_WARNING") + ": " + Module1.GetResourceString("MSG_CONTINUE")
-                + Environment.NewLine + Environment.NewLine + Module1.GetResourceString(c.Item7) }, seen[0].Seen);
+            Assert.Equal(new[] { Lib.GetResourceString("MSG_NO_WARNING") + ": " + Lib.GetResourceString("MSG_CONTINUE")
+                + Environment.NewLine + Environment.NewLine + Lib.GetResourceString(c.Item7) }, seen[0].Seen);
             Assert.False(File.Exists(dst));
         }
         Assert.Equal("x", File.ReadAllText(existing));
@@ -137,6 +137,6 @@ public class MovieEffectTests
             Assert.Equal(0, new MovieEffect().Run(Movie(20), 1, false, 0, Path.Combine(StandIn.TempDir(), "first.wmv")));
         Assert.Equal(-1, second);
         Assert.Equal(3005, secondCode);
-        Assert.Contains(messages.Seen, s => s.EndsWith(Module1.GetResourceString("ERR_MSG_EXECUTING")));
+        Assert.Contains(messages.Seen, s => s.EndsWith(Lib.GetResourceString("ERR_MSG_EXECUTING")));
     }
 }

@@ -65,20 +65,20 @@ namespace BeltaLia
                        int filter, 
                        string dstFile)
         {
-                MovieEffectManager obj1 = null;
+                MovieEffectManager manager = null;
 
                 System.Diagnostics.Debug.WriteLine("Run Start");
      
                 int iRes = 0;
 
-                obj1 = new MovieEffectManager();
+                manager = new MovieEffectManager();
 
                 try
                 {
                     // ϊ
-                    bool bRes = obj1.MovieConvert(srcFile, rotate, effectFlag, filter, dstFile);
+                    bool bRes = manager.MovieConvert(srcFile, rotate, effectFlag, filter, dstFile);
                     // G[R[hۑ
-                    m_lastError = obj1.GetErrorCode();
+                    m_lastError = manager.GetErrorCode();
 
                     // Failure maps to -1 and success to 0. The detailed cause is kept separately in
                     // m_lastError.
@@ -87,7 +87,7 @@ namespace BeltaLia
                         iRes = -1;
                         // A message is shown to the user on every failure, so this method must run
                         // where a window can be shown.
-                        obj1.ShowErrorMessage();
+                        manager.ShowErrorMessage();
                     }
                     else
                     {
@@ -97,13 +97,13 @@ namespace BeltaLia
                 finally
                 {
                     // ۑ
-                    obj1.Terminate();
+                    manager.Terminate();
 
-                    // obj1 was assigned before the try, so this check always passes. Terminate runs
+                    // manager was assigned before the try, so this check always passes. Terminate runs
                     // before Dispose, also when the conversion throws.
-                    if (obj1 != null)
+                    if (manager != null)
                     {
-                        ((IDisposable)obj1).Dispose();
+                        ((IDisposable)manager).Dispose();
                     }
                 }
 

@@ -85,12 +85,12 @@ namespace BeltaLia
 
             messageLabel.Location = new Point( 34, 144 );
             messageLabel.Size = new Size( 220, 20 );
-            messageLabel.Text = Module1.GetResourceString( "DLG_CONVERTING" );
+            messageLabel.Text = Lib.GetResourceString( "DLG_CONVERTING" );
             messageLabel.Name = "messageLabel";
 
             cancelButton.Location = new Point( 269, 140 );
             cancelButton.Size = new Size( 75, 25 );
-            cancelButton.Text = Module1.GetResourceString( "DLG_CANCEL" );
+            cancelButton.Text = Lib.GetResourceString( "DLG_CANCEL" );
             cancelButton.Name = "cancelButton";
             cancelButton.Click += new EventHandler( CancelButton_Click );
 
@@ -106,7 +106,7 @@ namespace BeltaLia
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterScreen;
             ControlBox = false;
-            Text = Module1.GetResourceString( "MSG_NO_WARNING" );
+            Text = Lib.GetResourceString( "MSG_NO_WARNING" );
             Name = "MovieEffectDlg";
             ResumeLayout( false );
         }

@@ -73,12 +73,12 @@ namespace BeltaLia
             }
             if( m_hMesMutex != null )
             {
-                Module1.CloseHandle( m_hMesMutex );
+                Lib.CloseHandle( m_hMesMutex );
                 m_hMesMutex = null;
             }
             if( m_hMutex != null )
             {
-                Module1.CloseHandle( m_hMutex );
+                Lib.CloseHandle( m_hMutex );
                 m_hMutex = null;
             }
             ReleaseMutex();
@@ -91,7 +91,7 @@ namespace BeltaLia
             int iLen;
             
             iLen = dstFile.Length;
-            if( ( iLen == 0 ) || ( iLen > Module1.MAX_PATH ) )
+            if( ( iLen == 0 ) || ( iLen > Lib.MAX_PATH ) )
             {
                 m_nErrorCode = 3008;
                 return false;
@@ -136,7 +136,7 @@ namespace BeltaLia
             }
             
             iLen = srcFile.Length;
-            if( ( iLen == 0 ) || ( iLen > Module1.MAX_PATH ) )
+            if( ( iLen == 0 ) || ( iLen > Lib.MAX_PATH ) )
             {
                 m_nErrorCode = 3008;
                 return false;
@@ -194,7 +194,7 @@ namespace BeltaLia
         {
             if( m_nErrorCode != 0 )
             {   
-                Module1.ViewMessage( m_nErrorCode );
+                Lib.ViewMessage( m_nErrorCode );
             }
         }
         #endregion

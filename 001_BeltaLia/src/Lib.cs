@@ -1,4 +1,4 @@
-internal partial class Module1
+internal partial class Lib
 {
     private const int E_OUTOFMEMORY = unchecked((int)0x8007000E);
 
@@ -9,17 +9,17 @@ internal partial class Module1
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static int unloadHandled;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress.State initStateA;
+    internal static CrtImplementationDetails.Progress.State initStateA;
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static bool initFlag;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress.State initStateB;
+    internal static CrtImplementationDetails.Progress.State initStateB;
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static int appDomainInitialized;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress.State initStateC;
+    internal static CrtImplementationDetails.Progress.State initStateC;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static b.Progress.State initStateD;
+    internal static CrtImplementationDetails.Progress.State initStateD;
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static uint __exit_list_size_app_domain;
     [System.Runtime.CompilerServices.FixedAddressValueType]
@@ -434,15 +434,16 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool NeedsModuleInitialization()
     {
-        // Initialization is needed in either of two cases: the first condition holds and uk is not
-        // yet set, or the second holds, um is clear and native start-up has not begun.
-        return (bol() && !uk) || (bom() && !um && __native_startup_state == __enative_startup_state.__uninitialized);
+        // Initialization is needed in either of two cases: the module has per-process parts that
+        // are not yet initialized, or it has native parts, initializedNative is clear and native
+        // start-up has not begun.
+        return (HasPerProcess() && !initializedPerProcess) || (HasNative() && !initializedNative && __native_startup_state == __enative_startup_state.__uninitialized);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool GetInitializedFlag()
     {
-        return ul;
+        return isInitialized;
     }
 
     internal static void ResetAppDomainInitialized()
@@ -462,34 +463,34 @@ internal partial class Module1
 
     internal static void ResetInitStateC()
     {
-        initStateC = default(b.Progress.State);
+        initStateC = default(CrtImplementationDetails.Progress.State);
     }
 
     internal static void ResetInitStateB()
     {
-        initStateB = default(b.Progress.State);
+        initStateB = default(CrtImplementationDetails.Progress.State);
     }
 
     internal static void ResetInitStateD()
     {
-        initStateD = default(b.Progress.State);
+        initStateD = default(CrtImplementationDetails.Progress.State);
     }
 
     internal static void ResetInitStateA()
     {
-        initStateA = default(b.Progress.State);
+        initStateA = default(CrtImplementationDetails.Progress.State);
     }
 
-    internal static unsafe void InitializeDefaultAppDomain(b.LanguageSupport* instance)
+    internal static unsafe void InitializeDefaultAppDomain(CrtImplementationDetails.LanguageSupport* instance)
     {
-        GcRootAssign((j*)instance, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        bop();
+        GcRootAssign((GcRoot*)instance, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        InitializeDefaultDomain();
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
-    internal static unsafe void RegisterUnloadEvents(b.LanguageSupport* instance)
+    internal static unsafe void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* instance)
     {
-        GcRootAssign((j*)instance, "The C++ module failed to load during registration for the unload events.\n");
+        GcRootAssign((GcRoot*)instance, "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(new System.EventHandler(DomainUnload));
     }
 
@@ -501,18 +502,18 @@ internal partial class Module1
     internal static unsafe int ExitCallback(void* cookie)
     {
         // Runs the exit callback first, then clears the state flags. The C runtime exit and the
-        // reset to __uninitialized happen only if uv was set, so that a later load can start up
-        // again.
+        // reset to __uninitialized happen only if ranNativeStartup was set, so that a later load
+        // can start up again.
         _exit_callback();
-        uk = false;
-        if (uv)
+        initializedPerProcess = false;
+        if (ranNativeStartup)
         {
             _cexit();
             __native_startup_state = __enative_startup_state.__uninitialized;
-            uv = false;
+            ranNativeStartup = false;
         }
 
-        um = false;
+        initializedNative = false;
         return 0;
     }
 
@@ -526,28 +527,28 @@ internal partial class Module1
         {
             // The shared counter is decremented for this domain. Only the call that brings it to
             // zero runs the final shutdown step.
-            bool fLastClr = System.Threading.Interlocked.Decrement(ref un) == 0;
+            bool fLastClr = System.Threading.Interlocked.Decrement(ref domainCount) == 0;
             _app_exit_callback();
             if (fLastClr)
             {
-                bpg();
+                UninitializeDefaultDomain();
             }
         }
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
-    internal static unsafe void Cleanup(b.LanguageSupport* instance, System.Exception innerException)
+    internal static unsafe void Cleanup(CrtImplementationDetails.LanguageSupport* instance, System.Exception innerException)
     {
         // Mirrors DomainUnload for a load that failed after the counter was incremented. Any error
         // from here is wrapped together with the original load failure.
         try
         {
-            bool fLastClr = System.Threading.Interlocked.Decrement(ref un) == 0;
+            bool fLastClr = System.Threading.Interlocked.Decrement(ref domainCount) == 0;
             RunAppExitCallback();
             if (fLastClr)
             {
-                bpg();
+                UninitializeDefaultDomain();
             }
         }
         catch (System.Exception ex)
@@ -562,7 +563,7 @@ internal partial class Module1
 
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
     [System.Diagnostics.DebuggerStepThrough()]
-    internal static unsafe void LoadModule(b.LanguageSupport* instance)
+    internal static unsafe void LoadModule(CrtImplementationDetails.LanguageSupport* instance)
     {
         bool addedContractReference = false;
 
@@ -573,7 +574,7 @@ internal partial class Module1
         {
             // The GC root holds the message that is reported if loading fails. Each stage stores
             // its own text, so the exception names the stage that failed.
-            GcRootAssign((j*)instance, "The C++ module failed to load.\n");
+            GcRootAssign((GcRoot*)instance, "The C++ module failed to load.\n");
             System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
             // The increment and the flag are in a finally block so that they happen together or
             // not at all. That keeps the counter balanced with the Cleanup call in the handlers
@@ -583,11 +584,11 @@ internal partial class Module1
             }
             finally
             {
-                System.Threading.Interlocked.Increment(ref un);
+                System.Threading.Interlocked.Increment(ref domainCount);
                 addedContractReference = true;
             }
 
-            bpd(instance);
+            InitializeLanguageSupport(instance);
         }
         catch (System.Exception ex)
         {
@@ -598,7 +599,7 @@ internal partial class Module1
                 Cleanup(instance, ex);
             }
             // The module load exception always follows. A failed load is never swallowed.
-            ThrowModuleLoadException(GcRootGet((j*)instance), ex);
+            ThrowModuleLoadException(GcRootGet((GcRoot*)instance), ex);
         }
         catch
         {
@@ -606,23 +607,23 @@ internal partial class Module1
             {
                 Cleanup(instance, null);
             }
-            ThrowModuleLoadException(GcRootGet((j*)instance), (System.Exception)null);
+            ThrowModuleLoadException(GcRootGet((GcRoot*)instance), (System.Exception)null);
         }
     }
 
-    internal static unsafe b.LanguageSupport* LanguageSupportConstruct(b.LanguageSupport* instance)
+    internal static unsafe CrtImplementationDetails.LanguageSupport* LanguageSupportConstruct(CrtImplementationDetails.LanguageSupport* instance)
     {
-        GcRootConstruct((j*)instance);
+        GcRootConstruct((GcRoot*)instance);
         return instance;
     }
 
-    internal static unsafe void LanguageSupportDestruct(b.LanguageSupport* instance)
+    internal static unsafe void LanguageSupportDestruct(CrtImplementationDetails.LanguageSupport* instance)
     {
-        GcRootDestruct((j*)instance);
+        GcRootDestruct((GcRoot*)instance);
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
-    internal static unsafe j* GcRootConstruct(j* root)
+    internal static unsafe GcRoot* GcRootConstruct(GcRoot* root)
     {
         // Allocates a normal GCHandle that points to nothing and stores it in the first pointer
         // slot of root. It must be paired with exactly one GcRootDestruct, or the handle leaks.
@@ -632,7 +633,7 @@ internal partial class Module1
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
-    internal static unsafe void GcRootDestruct(j* root)
+    internal static unsafe void GcRootDestruct(GcRoot* root)
     {
         // Frees the handle and nulls the slot. A second call finds a zero handle, and converting
         // that to a GCHandle throws.
@@ -642,7 +643,7 @@ internal partial class Module1
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
-    internal static unsafe j* GcRootAssign(j* root, string t)
+    internal static unsafe GcRoot* GcRootAssign(GcRoot* root, string t)
     {
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(void**)root);
         // Replaces the handle's target. The previous string becomes collectable.
@@ -650,7 +651,7 @@ internal partial class Module1
         return root;
     }
 
-    internal static unsafe string GcRootGet(j* root)
+    internal static unsafe string GcRootGet(GcRoot* root)
     {
         System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)new System.IntPtr(*(void**)root);
         // Returns null if nothing has been assigned since GcRootConstruct.
@@ -674,14 +675,14 @@ internal partial class Module1
     internal static unsafe void SetLockHandle(object value)
     {
         lockHandle = null;
-        bps(value);
+        SetLockObject(value);
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsLockInitialized()
     {
-        return bpt() != null;
+        return GetLockObject() != null;
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
@@ -693,7 +694,7 @@ internal partial class Module1
             // increment, so the count begins at 1.
             object newKey = new object();
             lockHandle = null;
-            bps(newKey);
+            SetLockObject(newKey);
             lockRefCount = 0;
         }
 
@@ -704,11 +705,11 @@ internal partial class Module1
     internal static void RemoveLockReference()
     {
         --lockRefCount;
-        // When the last reference is removed, bpu runs. A further Remove without a matching Add
-        // drives the count below zero.
+        // When the last reference is removed, DestroyLock runs. A further Remove without a
+        // matching Add drives the count below zero.
         if (0 == lockRefCount)
         {
-            bpu();
+            DestroyLock();
         }
     }
 
@@ -717,13 +718,13 @@ internal partial class Module1
     {
         // The lock must already be initialized. With no lock object, Monitor.Enter receives null
         // and throws.
-        System.Threading.Monitor.Enter(bpt());
+        System.Threading.Monitor.Enter(GetLockObject());
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
     internal static void ExitLock()
     {
-        System.Threading.Monitor.Exit(bpt());
+        System.Threading.Monitor.Exit(GetLockObject());
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
@@ -735,7 +736,7 @@ internal partial class Module1
         // TryExitLock when this returned true.
         if (IsLockInitialized())
         {
-            System.Threading.Monitor.Enter(bpt());
+            System.Threading.Monitor.Enter(GetLockObject());
             lockTaken = true;
         }
 
@@ -749,7 +750,7 @@ internal partial class Module1
         bool unlocked = false;
         if (IsLockInitialized())
         {
-            System.Threading.Monitor.Exit(bpt());
+            System.Threading.Monitor.Exit(GetLockObject());
             unlocked = true;
         }
 
@@ -772,7 +773,7 @@ internal partial class Module1
         --lockRefCount;
         if (0 == lockRefCount)
         {
-            bpu();
+            DestroyLock();
         }
     }
 
@@ -786,9 +787,9 @@ internal partial class Module1
             // and end start out equal, so the exit list is empty. The begin pointer is stored
             // encoded, so it has to be decoded before it is used.
             System.IntPtr temp = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
-            va = (delegate*<void>*)_encode_pointer(temp.ToPointer());
-            vb = va;
-            uz = 32u;
+            __onexitbegin_m = (delegate*<void>*)_encode_pointer(temp.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 32u;
             retVal = 1;
         }
 
@@ -814,7 +815,7 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough()]
     internal static System.ModuleHandle GetThisModuleHandle()
     {
-        return typeof(b.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     [System.Diagnostics.DebuggerStepThrough()]
@@ -842,22 +843,22 @@ internal partial class Module1
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal static unsafe ATL.aq* BstrWrapperAssign(ATL.aq* target, ATL.aq* lp)
+    internal static unsafe ATL.BstrWrapper* BstrWrapperAssign(ATL.BstrWrapper* target, ATL.BstrWrapper* lp)
     {
-        bsm((ATL.bf*)target, *(char**)lp);
+        BstrBaseAssign((ATL.BstrBase*)target, *(char**)lp);
         return target;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
-    internal static unsafe ATL.aw* UnknownPtrAssign(ATL.aw* target, ATL.aw* lp)
+    internal static unsafe ATL.UnknownPtr* UnknownPtrAssign(ATL.UnknownPtr* target, ATL.UnknownPtr* lp)
     {
-        ComPtrAssign((ATL.ax*)target, *(IUnknown**)lp);
+        ComPtrAssign((ATL.ComPtr*)target, *(IUnknown**)lp);
         return target;
     }
 
-    internal static unsafe void ComPtrRelease(ATL.ax* target)
+    internal static unsafe void ComPtrRelease(ATL.ComPtr* target)
     {
-        bsp((ATL.bg*)target);
+        ComPtrBaseRelease((ATL.ComPtrBase*)target);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -866,7 +867,7 @@ internal partial class Module1
         *(char**)target = CComBstrCopy(src);
         if (!CComBstrIsNull(src) && CComBstrIsNull(target))
         {
-            bqk(E_OUTOFMEMORY);
+            AtlThrow(E_OUTOFMEMORY);
         }
 
         return target;
@@ -917,7 +918,7 @@ internal partial class Module1
         {
             *(ushort*)target = 10;
             *(int*)((byte*)target + 8) = hr;
-            bqk(hr);
+            AtlThrow(hr);
         }
     }
 
@@ -974,9 +975,9 @@ internal partial class Module1
         *(int*)((byte*)target + 4) = 0;
     }
 
-    internal static unsafe ATL.ax* ComPtrAssign(ATL.ax* target, IUnknown* lp)
+    internal static unsafe ATL.ComPtr* ComPtrAssign(ATL.ComPtr* target, IUnknown* lp)
     {
-        bsq((ATL.bg*)target, lp);
+        ComPtrBaseAssign((ATL.ComPtrBase*)target, lp);
         return target;
     }
 
@@ -1093,10 +1094,10 @@ internal partial class Module1
         if (inputLen >= partLen)
         {
             Md5Copy(buffer + index, input, partLen);
-            btf((uint*)context, buffer);
+            Md5Transform((uint*)context, buffer);
             for (i = partLen; i + 63u < inputLen; i += 64u)
             {
-                btf((uint*)context, input + i);
+                Md5Transform((uint*)context, input + i);
             }
             index = 0u;
         }
@@ -1292,7 +1293,7 @@ internal partial class Module1
         // If the doubled count no longer fits in an int, -1 is passed on. As a uint that is
         // 0xFFFFFFFF, so the request is at the maximum size instead of a wrapped-around small
         // number.
-        int byteCount = (uint)charCount <= 2147483647u ? charCount * 2 : -1;
+        int byteCount = (uint)charCount <= int.MaxValue ? charCount * 2 : -1;
         *(char**)((byte*)movieCore + 24) = (char*)NewArray((uint)byteCount);
         lstrcpyW(*(char**)((byte*)movieCore + 24), strFilePath);
     }
@@ -1309,44 +1310,44 @@ internal partial class Module1
     {
         // Same sizing rule as MovieCoreSetSourcePath. The result is stored at offset 28.
         int charCount = lstrlenW(dstFileName) * 2 + 1;
-        int byteCount = (uint)charCount <= 2147483647u ? charCount * 2 : -1;
+        int byteCount = (uint)charCount <= int.MaxValue ? charCount * 2 : -1;
         *(char**)((byte*)movieCore + 28) = (char*)NewArray((uint)byteCount);
         lstrcpyW(*(char**)((byte*)movieCore + 28), dstFileName);
     }
 
-    internal static unsafe void DestroyProfilePtr(ATL.ll* ptr)
+    internal static unsafe void DestroyProfilePtr(ATL.ProfilePtr* ptr)
     {
-        bvo((ATL.lt*)ptr);
+        DestroyProfilePtrBase((ATL.ProfilePtrBase*)ptr);
     }
 
-    internal static unsafe void DestroyAsfWriterConfigPtr(ATL.lm* ptr)
+    internal static unsafe void DestroyAsfWriterConfigPtr(ATL.AsfWriterConfigPtr* ptr)
     {
-        bvs((ATL.lu*)ptr);
+        DestroyAsfWriterConfigPtrBase((ATL.AsfWriterConfigPtrBase*)ptr);
     }
 
-    internal static unsafe void DestroyProfileManagerPtr(ATL.ln* ptr)
+    internal static unsafe void DestroyProfileManagerPtr(ATL.ProfileManagerPtr* ptr)
     {
-        bvw((ATL.lw*)ptr);
+        DestroyProfileManagerPtrBase((ATL.ProfileManagerPtrBase*)ptr);
     }
 
-    internal static unsafe void DestroyComPtrHolder(ATL.lo* ptr)
+    internal static unsafe void DestroyComPtrHolder(ATL.ComPtrHolder* ptr)
     {
-        DestroyComPtrHolderBase((ATL.lq*)ptr);
+        DestroyComPtrHolderBase((ATL.ComPtrHolderBase*)ptr);
     }
 
-    internal static unsafe void DestroyComPtrHolderBase(ATL.lq* ptr)
+    internal static unsafe void DestroyComPtrHolderBase(ATL.ComPtrHolderBase* ptr)
     {
-        bwb((ATL.ly*)ptr);
+        DestroyComPtrHolderCore((ATL.ComPtrHolderCore*)ptr);
     }
 
-    internal static unsafe void DestroyStreamConfigPtr(ATL.lr* ptr)
+    internal static unsafe void DestroyStreamConfigPtr(ATL.StreamConfigPtr* ptr)
     {
-        bwf((ATL.ma*)ptr);
+        DestroyStreamConfigPtrBase((ATL.StreamConfigPtrBase*)ptr);
     }
 
-    internal static unsafe void DestroyVideoPropsPtr(ATL.ls* ptr)
+    internal static unsafe void DestroyVideoPropsPtr(ATL.VideoPropsPtr* ptr)
     {
-        bwk((ATL.mc*)ptr);
+        DestroyVideoPropsPtrBase((ATL.VideoPropsPtrBase*)ptr);
     }
 
     internal static unsafe int SelectProfileIndex(CMovieCore* movieCore)
@@ -1394,144 +1395,144 @@ internal partial class Module1
         return (uint)(int)(dwSrcWidth * ratio + 0.5);
     }
 
-    internal static unsafe ATL.ll* ConstructProfilePtr(ATL.ll* ptr, int nNull)
+    internal static unsafe ATL.ProfilePtr* ConstructProfilePtr(ATL.ProfilePtr* ptr, int nNull)
     {
-        ConstructProfilePtrBase((ATL.lt*)ptr, nNull);
+        ConstructProfilePtrBase((ATL.ProfilePtrBase*)ptr, nNull);
         return ptr;
     }
 
-    internal static unsafe IWMProfile* GetProfile(ATL.lt* ptr)
+    internal static unsafe IWMProfile* GetProfile(ATL.ProfilePtrBase* ptr)
     {
         return *(IWMProfile**)ptr;
     }
 
-    internal static unsafe IWMProfile** GetProfileAddress(ATL.lt* ptr)
+    internal static unsafe IWMProfile** GetProfileAddress(ATL.ProfilePtrBase* ptr)
     {
         return (IWMProfile**)ptr;
     }
 
-    internal static unsafe ATL.lm* ConstructAsfWriterConfigPtr(ATL.lm* ptr, int nNull)
+    internal static unsafe ATL.AsfWriterConfigPtr* ConstructAsfWriterConfigPtr(ATL.AsfWriterConfigPtr* ptr, int nNull)
     {
-        ConstructAsfWriterConfigPtrBase((ATL.lu*)ptr, nNull);
+        ConstructAsfWriterConfigPtrBase((ATL.AsfWriterConfigPtrBase*)ptr, nNull);
         return ptr;
     }
 
-    internal static unsafe IConfigAsfWriter** GetAsfWriterConfigAddress(ATL.lu* ptr)
+    internal static unsafe IConfigAsfWriter** GetAsfWriterConfigAddress(ATL.AsfWriterConfigPtrBase* ptr)
     {
         return (IConfigAsfWriter**)ptr;
     }
 
-    internal static unsafe ATL.lv* GetAsfWriterConfigMember(ATL.lu* ptr)
+    internal static unsafe ATL.AsfWriterConfigMember* GetAsfWriterConfigMember(ATL.AsfWriterConfigPtrBase* ptr)
     {
-        return *(ATL.lv**)ptr;
+        return *(ATL.AsfWriterConfigMember**)ptr;
     }
 
-    internal static unsafe ATL.ln* ConstructProfileManagerPtr(ATL.ln* ptr, int nNull)
+    internal static unsafe ATL.ProfileManagerPtr* ConstructProfileManagerPtr(ATL.ProfileManagerPtr* ptr, int nNull)
     {
-        ConstructProfileManagerPtrBase((ATL.lw*)ptr, nNull);
+        ConstructProfileManagerPtrBase((ATL.ProfileManagerPtrBase*)ptr, nNull);
         return ptr;
     }
 
-    internal static unsafe IWMProfileManager* GetProfileManager(ATL.lw* ptr)
+    internal static unsafe IWMProfileManager* GetProfileManager(ATL.ProfileManagerPtrBase* ptr)
     {
         return *(IWMProfileManager**)ptr;
     }
 
-    internal static unsafe IWMProfileManager** GetProfileManagerAddress(ATL.lw* ptr)
+    internal static unsafe IWMProfileManager** GetProfileManagerAddress(ATL.ProfileManagerPtrBase* ptr)
     {
         return (IWMProfileManager**)ptr;
     }
 
-    internal static unsafe ATL.lx* GetProfileManagerMember(ATL.lw* ptr)
+    internal static unsafe ATL.ProfileManagerMember* GetProfileManagerMember(ATL.ProfileManagerPtrBase* ptr)
     {
-        return *(ATL.lx**)ptr;
+        return *(ATL.ProfileManagerMember**)ptr;
     }
 
-    internal static unsafe ATL.lz* GetComPtrHolderMember(ATL.ly* ptr)
+    internal static unsafe ATL.ComPtrHolderMember* GetComPtrHolderMember(ATL.ComPtrHolderCore* ptr)
     {
-        return *(ATL.lz**)ptr;
+        return *(ATL.ComPtrHolderMember**)ptr;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool IsComPtrHolderNull(ATL.ly* ptr)
+    internal static unsafe bool IsComPtrHolderNull(ATL.ComPtrHolderCore* ptr)
     {
         return *(void**)ptr == null;
     }
 
-    internal static unsafe ATL.lr* ConstructStreamConfigPtr(ATL.lr* ptr, int nNull)
+    internal static unsafe ATL.StreamConfigPtr* ConstructStreamConfigPtr(ATL.StreamConfigPtr* ptr, int nNull)
     {
-        ConstructStreamConfigPtrBase((ATL.ma*)ptr, nNull);
+        ConstructStreamConfigPtrBase((ATL.StreamConfigPtrBase*)ptr, nNull);
         return ptr;
     }
 
-    internal static unsafe IWMStreamConfig* GetStreamConfig(ATL.ma* ptr)
+    internal static unsafe IWMStreamConfig* GetStreamConfig(ATL.StreamConfigPtrBase* ptr)
     {
         return *(IWMStreamConfig**)ptr;
     }
 
-    internal static unsafe IWMStreamConfig** GetStreamConfigAddress(ATL.ma* ptr)
+    internal static unsafe IWMStreamConfig** GetStreamConfigAddress(ATL.StreamConfigPtrBase* ptr)
     {
         return (IWMStreamConfig**)ptr;
     }
 
-    internal static unsafe ATL.mb* GetStreamConfigMember(ATL.ma* ptr)
+    internal static unsafe ATL.StreamConfigMember* GetStreamConfigMember(ATL.StreamConfigPtrBase* ptr)
     {
-        return *(ATL.mb**)ptr;
+        return *(ATL.StreamConfigMember**)ptr;
     }
 
-    internal static unsafe ATL.ls* ConstructVideoPropsPtr(ATL.ls* ptr, int nNull)
+    internal static unsafe ATL.VideoPropsPtr* ConstructVideoPropsPtr(ATL.VideoPropsPtr* ptr, int nNull)
     {
-        ConstructVideoPropsPtrBase((ATL.mc*)ptr, nNull);
+        ConstructVideoPropsPtrBase((ATL.VideoPropsPtrBase*)ptr, nNull);
         return ptr;
     }
 
-    internal static unsafe IWMVideoMediaProps** GetVideoPropsAddress(ATL.mc* ptr)
+    internal static unsafe IWMVideoMediaProps** GetVideoPropsAddress(ATL.VideoPropsPtrBase* ptr)
     {
         return (IWMVideoMediaProps**)ptr;
     }
 
-    internal static unsafe ATL.md* GetVideoPropsMember(ATL.mc* ptr)
+    internal static unsafe ATL.VideoPropsMember* GetVideoPropsMember(ATL.VideoPropsPtrBase* ptr)
     {
-        return *(ATL.md**)ptr;
+        return *(ATL.VideoPropsMember**)ptr;
     }
 
-    internal static unsafe ATL.lt* ConstructProfilePtrBase(ATL.lt* ptr, int nNull)
-    {
-        *(void**)ptr = null;
-        return ptr;
-    }
-
-    internal static unsafe ATL.lu* ConstructAsfWriterConfigPtrBase(ATL.lu* ptr, int nNull)
+    internal static unsafe ATL.ProfilePtrBase* ConstructProfilePtrBase(ATL.ProfilePtrBase* ptr, int nNull)
     {
         *(void**)ptr = null;
         return ptr;
     }
 
-    internal static unsafe ATL.lw* ConstructProfileManagerPtrBase(ATL.lw* ptr, int nNull)
+    internal static unsafe ATL.AsfWriterConfigPtrBase* ConstructAsfWriterConfigPtrBase(ATL.AsfWriterConfigPtrBase* ptr, int nNull)
     {
         *(void**)ptr = null;
         return ptr;
     }
 
-    internal static unsafe ATL.lq* ConstructComPtrHolder(ATL.lq* ptr)
-    {
-        ConstructComPtrHolderBase((ATL.ly*)ptr);
-        return ptr;
-    }
-
-    internal static unsafe ATL.ma* ConstructStreamConfigPtrBase(ATL.ma* ptr, int nNull)
+    internal static unsafe ATL.ProfileManagerPtrBase* ConstructProfileManagerPtrBase(ATL.ProfileManagerPtrBase* ptr, int nNull)
     {
         *(void**)ptr = null;
         return ptr;
     }
 
-    internal static unsafe ATL.mc* ConstructVideoPropsPtrBase(ATL.mc* ptr, int nNull)
+    internal static unsafe ATL.ComPtrHolderBase* ConstructComPtrHolder(ATL.ComPtrHolderBase* ptr)
+    {
+        ConstructComPtrHolderBase((ATL.ComPtrHolderCore*)ptr);
+        return ptr;
+    }
+
+    internal static unsafe ATL.StreamConfigPtrBase* ConstructStreamConfigPtrBase(ATL.StreamConfigPtrBase* ptr, int nNull)
     {
         *(void**)ptr = null;
         return ptr;
     }
 
-    internal static unsafe ATL.ly* ConstructComPtrHolderBase(ATL.ly* ptr)
+    internal static unsafe ATL.VideoPropsPtrBase* ConstructVideoPropsPtrBase(ATL.VideoPropsPtrBase* ptr, int nNull)
+    {
+        *(void**)ptr = null;
+        return ptr;
+    }
+
+    internal static unsafe ATL.ComPtrHolderCore* ConstructComPtrHolderBase(ATL.ComPtrHolderCore* ptr)
     {
         *(void**)ptr = null;
         return ptr;
@@ -1557,13 +1558,13 @@ internal partial class Module1
         return effecter;
     }
 
-    internal static unsafe std.oz* BufferConstruct(std.oz* buffer, sbyte* _Ptr)
+    internal static unsafe std.CharBuffer* BufferConstruct(std.CharBuffer* buffer, sbyte* _Ptr)
     {
         *(sbyte**)buffer = _Ptr;
         return buffer;
     }
 
-    internal static unsafe void BufferDestruct(std.oz* buffer)
+    internal static unsafe void BufferDestruct(std.CharBuffer* buffer)
     {
         // Frees the owned buffer only if BufferRelease has not already handed it off.
         if (*(sbyte**)buffer != null)
@@ -1572,12 +1573,12 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe sbyte* BufferGet(std.oz* buffer)
+    internal static unsafe sbyte* BufferGet(std.CharBuffer* buffer)
     {
         return *(sbyte**)buffer;
     }
 
-    internal static unsafe sbyte* BufferRelease(std.oz* buffer)
+    internal static unsafe sbyte* BufferRelease(std.CharBuffer* buffer)
     {
         // Hands ownership to the caller and clears the holder, so BufferDestruct will not free it.
         sbyte* _ptr = *(sbyte**)buffer;

@@ -1,7 +1,7 @@
-// The native half of the mixed C++ module that Module1 belongs to: the functions, data and types it
-// points at live in native code and are only declared here, the way Module1 declares its others.
-// Beside them, the two members Module1's callers read: MAX_PATH and the messages of ViewMessage.
-internal partial class Module1
+// The native half of the mixed C++ module that Lib belongs to: the functions, data and types it
+// points at live in native code and are only declared here, the way Lib declares its others.
+// Beside them, the two members Lib's callers read: MAX_PATH and the messages of ViewMessage.
+internal partial class Lib
 {
     /// <summary>The longest path, in characters, that the converter takes.</summary>
     internal const int MAX_PATH = 260;
@@ -13,7 +13,7 @@ internal partial class Module1
     {
         if (resourceManager == null)
         {
-            resourceManager = new System.Resources.ResourceManager("BeltaLia.Messages", typeof(Module1).Assembly);
+            resourceManager = new System.Resources.ResourceManager("BeltaLia.Messages", typeof(Lib).Assembly);
         }
 
         return resourceManager.GetString(key);
@@ -26,21 +26,21 @@ internal partial class Module1
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static __enative_startup_state __native_startup_state;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static bool uk;
+    internal static bool initializedPerProcess;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static bool ul;
+    internal static bool isInitialized;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static bool um;
+    internal static bool initializedNative;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static int un;
+    internal static int domainCount;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static bool uv;
+    internal static bool ranNativeStartup;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static uint uz;
+    internal static uint __exit_list_size;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static unsafe delegate*<void>* va;
+    internal static unsafe delegate*<void>* __onexitbegin_m;
     [System.Runtime.CompilerServices.FixedAddressValueType]
-    internal static unsafe delegate*<void>* vb;
+    internal static unsafe delegate*<void>* __onexitend_m;
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
@@ -53,80 +53,80 @@ internal partial class Module1
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    public static extern bool bol();
+    public static extern bool HasPerProcess();
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    public static extern bool bom();
+    public static extern bool HasNative();
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern void bop();
+    public static extern void InitializeDefaultDomain();
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void bpd(b.LanguageSupport* instance);
+    public static extern unsafe void InitializeLanguageSupport(CrtImplementationDetails.LanguageSupport* instance);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern void bpg();
+    public static extern void UninitializeDefaultDomain();
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern void bps(object value);
+    public static extern void SetLockObject(object value);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern object bpt();
+    public static extern object GetLockObject();
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern void bpu();
+    public static extern void DestroyLock();
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern void bqk(int hr);
+    public static extern void AtlThrow(int hr);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void bsm(ATL.bf* target, char* text);
+    public static extern unsafe void BstrBaseAssign(ATL.BstrBase* target, char* text);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void bsp(ATL.bg* target);
+    public static extern unsafe void ComPtrBaseRelease(ATL.ComPtrBase* target);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void bsq(ATL.bg* target, IUnknown* lp);
+    public static extern unsafe void ComPtrBaseAssign(ATL.ComPtrBase* target, IUnknown* lp);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void btf(uint* state, byte* block);
+    public static extern unsafe void Md5Transform(uint* state, byte* block);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void bvo(ATL.lt* ptr);
+    public static extern unsafe void DestroyProfilePtrBase(ATL.ProfilePtrBase* ptr);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void bvs(ATL.lu* ptr);
+    public static extern unsafe void DestroyAsfWriterConfigPtrBase(ATL.AsfWriterConfigPtrBase* ptr);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void bvw(ATL.lw* ptr);
+    public static extern unsafe void DestroyProfileManagerPtrBase(ATL.ProfileManagerPtrBase* ptr);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void bwb(ATL.ly* ptr);
+    public static extern unsafe void DestroyComPtrHolderCore(ATL.ComPtrHolderCore* ptr);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void bwf(ATL.ma* ptr);
+    public static extern unsafe void DestroyStreamConfigPtrBase(ATL.StreamConfigPtrBase* ptr);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void bwk(ATL.mc* ptr);
+    public static extern unsafe void DestroyVideoPropsPtrBase(ATL.VideoPropsPtrBase* ptr);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
@@ -140,7 +140,7 @@ internal enum __enative_startup_state
     __initialized
 }
 
-internal struct j { }
+internal struct GcRoot { }
 internal struct HWND__ { }
 internal struct HKEY__ { }
 internal struct tagMSG { }
@@ -167,7 +167,7 @@ internal struct IWMStreamConfig { }
 internal struct IWMVideoMediaProps { }
 internal struct IConfigAsfWriter { }
 
-namespace b
+namespace CrtImplementationDetails
 {
     internal struct LanguageSupport { }
     internal struct ThisModule { }
@@ -180,7 +180,7 @@ namespace b
 namespace std
 {
     internal struct _Container_base_aux { }
-    internal struct oz { }
+    internal struct CharBuffer { }
 }
 
 namespace ATL
@@ -192,27 +192,27 @@ namespace ATL
     internal struct CComVariant { }
     internal struct CHandle { }
     internal struct CRegKey { }
-    internal struct aq { }
-    internal struct aw { }
-    internal struct ax { }
-    internal struct bf { }
-    internal struct bg { }
-    internal struct ll { }
-    internal struct lm { }
-    internal struct ln { }
-    internal struct lo { }
-    internal struct lq { }
-    internal struct lr { }
-    internal struct ls { }
-    internal struct lt { }
-    internal struct lu { }
-    internal struct lv { }
-    internal struct lw { }
-    internal struct lx { }
-    internal struct ly { }
-    internal struct lz { }
-    internal struct ma { }
-    internal struct mb { }
-    internal struct mc { }
-    internal struct md { }
+    internal struct BstrWrapper { }
+    internal struct UnknownPtr { }
+    internal struct ComPtr { }
+    internal struct BstrBase { }
+    internal struct ComPtrBase { }
+    internal struct ProfilePtr { }
+    internal struct AsfWriterConfigPtr { }
+    internal struct ProfileManagerPtr { }
+    internal struct ComPtrHolder { }
+    internal struct ComPtrHolderBase { }
+    internal struct StreamConfigPtr { }
+    internal struct VideoPropsPtr { }
+    internal struct ProfilePtrBase { }
+    internal struct AsfWriterConfigPtrBase { }
+    internal struct AsfWriterConfigMember { }
+    internal struct ProfileManagerPtrBase { }
+    internal struct ProfileManagerMember { }
+    internal struct ComPtrHolderCore { }
+    internal struct ComPtrHolderMember { }
+    internal struct StreamConfigPtrBase { }
+    internal struct StreamConfigMember { }
+    internal struct VideoPropsPtrBase { }
+    internal struct VideoPropsMember { }
 }
