@@ -8,7 +8,7 @@ using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
-using d;
+using Json;
 using fpv7uploader_facebook;
 using Upload;
 using Upload.FacebookIF;

@@ -12,7 +12,7 @@ namespace Upload {
 		/// THUMB_HEIGHT, or null when no frame could be had.
 		/// </summary>
 		private Image MakeThumbnail () {
-			string frame = Module1.FFExifMovieFrame (_finfo.FullName);
+			string frame = FFExif.FFExifMovieFrame (_finfo.FullName);
 			if (frame == null)
 				return null;
 			try {

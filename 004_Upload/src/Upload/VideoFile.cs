@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Drawing;
-using d;
+using Json;
 using BeltaLia;
 using System.Text;
 
@@ -29,13 +29,12 @@ namespace Upload {
 		/// </summary>
 		public static bool Avail (string fileName) {
 			FileInfo finfo = null;
-			String[] aExt = (String[])Extensions;
 
 			finfo = new FileInfo (fileName);
 			if (finfo.Exists) {
 				string ext = finfo.Extension.ToLower ();
-				foreach (string y in aExt) {
-					if (y != ext) {
+				foreach (string known in Extensions) {
+					if (known != ext) {
 						continue;
 					}
 					long vMaxLen = 120; // sec

@@ -7,13 +7,13 @@ namespace Upload
         /// <summary>
         /// Releases each video and the picture-information library.
         /// </summary>
-        private void fh()
+        private void ReleaseVideos()
         {
             foreach (VideoFile video in this)
             {
                 video.Dispose();
             }
-            Module1.FFExifTerm();
+            FFExif.FFExifTerm();
         }
     }
 }

@@ -19,35 +19,34 @@ namespace Upload
         {
             _tmpdir = tmpdir;
             // tmpdir must be non-null; the reader gets its absolute path as its working folder.
-            Module1.FFExifInit(false, null, tmpdir.FullName);
+            FFExif.FFExifInit(false, null, tmpdir.FullName);
         }
         private void ReleaseManaged()
         {
-            fh();
+            ReleaseVideos();
         }
 
         public VideoFile Safe(int index)
         {
             // Throws ArgumentOutOfRangeException unless 0 <= index < Count.
-            VideoFile e = this[index];
-            return e;
+            return this[index];
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool e)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (e)
+            if (disposing)
             {
                 ReleaseManaged();
             }
             else
             {
-                fh();
+                ReleaseVideos();
             }
         }
         public void Dispose()
         {
             Dispose(true);
-            // Runs only after release, so if fh() throws, finalization is not suppressed.
+            // Runs only after release, so if ReleaseVideos() throws, finalization is not suppressed.
             GC.SuppressFinalize(this);
         }
     }

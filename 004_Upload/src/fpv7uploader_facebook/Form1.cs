@@ -399,7 +399,7 @@ namespace fpv7uploader_facebook
 				alb = _albums[AlbumName.SelectedIndex - 1];
 			}
 			
-			_context.Prepare(alb, this.AutoAdjustCheck.Checked ? true : false);
+			_context.Prepare(alb, this.AutoAdjustCheck.Checked);
 			Close();
 		}
 

@@ -56,10 +56,10 @@ namespace Upload.FacebookIF {
 	/// <summary>
 	/// A WebClient whose requests wait up to the given number of seconds.
 	/// </summary>
-	public class _WebClient : WebClient {
+	public class TimeoutWebClient : WebClient {
 		private int _timeout;
 		
-		public _WebClient (int timeout) {
+		public TimeoutWebClient (int timeout) {
 			_timeout = timeout;
 		}
 		

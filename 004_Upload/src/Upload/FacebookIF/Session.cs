@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Collections.Specialized;
-using d;
+using Json;
 
 namespace Upload.FacebookIF {
 	public class Session : IDisposable {
@@ -62,7 +62,7 @@ namespace Upload.FacebookIF {
 				if (jp.Type != JsonType.Object) {
 					throw new Error ();
 				}
-				q = new System.Collections.Specialized.NameValueCollection ();
+				q = new NameValueCollection ();
 				while (jp.Read () && jp.Type != JsonType.EndObject) {
 					if (string.IsNullOrEmpty (jp.Name)) {
 						throw new Error ();
@@ -161,30 +161,27 @@ namespace Upload.FacebookIF {
 			if (_privacy < 0) {
 				return privacy;
 			}
-			int priv1 = Privacy.Length - 1;
-			if (0 > privacy || privacy > priv1) {
+			int custom = Privacy.Length - 1;
+			if (0 > privacy || privacy > custom) {
 				return _privacy;
 			}
-			if (_privacy == priv1) {
-				return priv1 - (privacy == priv1 - 1 ? 1 : 0);
+			if (_privacy == custom) {
+				return custom - (privacy == custom - 1 ? 1 : 0);
 			}
-			if (privacy == priv1) {
-				return priv1 - 1;
+			if (privacy == custom) {
+				return custom - 1;
 			}
 			return (privacy > _privacy) ? privacy : _privacy;
 		}
 		
 		protected string GraphApi (string api, NameValueCollection q) {
-			string key = null;
-
 			// Uses "&" when the endpoint already has a query string. Empty values are left out of
 			// the URL.
 			api = _host.GraphApi + api + (api.Contains ("?") ? "&" : "?") + "access_token=" + Uri.EscapeUriString (_token);
 			if (q == null) {
 				return api;
 			}
-			foreach (string y in q.Keys) {
-				key = (string)y;
+			foreach (string key in q.Keys) {
 				if (string.IsNullOrEmpty (q [key])) {
 					continue;
 				}
@@ -209,10 +206,10 @@ namespace Upload.FacebookIF {
 		
 		protected string Post (string api, NameValueCollection q, System.IO.FileInfo file, int timeout) {
 			string result = null;
-			_WebClient wc = null;
+			TimeoutWebClient wc = null;
 
 			try {
-				using (wc = new _WebClient (timeout)) {
+				using (wc = new TimeoutWebClient (timeout)) {
 					result = System.Text.Encoding.UTF8.GetString (wc.UploadFile (GraphApi (api, q), file.FullName));
 				}
 			} catch (WebException e) {
@@ -263,8 +260,7 @@ namespace Upload.FacebookIF {
 		}
 		
 		protected int GetPrivacy (string id) {
-			int privacy = GetPrivacyValue (FQL ("SELECT value FROM privacy WHERE object_id='" + EscapeFql (id) + "'"));
-			return privacy;
+			return GetPrivacyValue (FQL ("SELECT value FROM privacy WHERE object_id='" + EscapeFql (id) + "'"));
 		}
 		
 		private static string EscapeFql (string value) {

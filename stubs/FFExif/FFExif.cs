@@ -4,7 +4,7 @@
 using System.Diagnostics;
 using System.IO;
 
-internal static class Module1
+internal static class FFExif
 {
     private static string workFolder;
 
