@@ -123,8 +123,8 @@ namespace FOS_3D
 		/// Both paths do the same work, since Cleanup only calls CleanupExceptDirectory.
 		/// base.Dispose runs even if cleanup throws.
 		/// </summary>
-		protected override void Dispose(bool e) {
-			if (e) {
+		protected override void Dispose(bool disposing) {
+			if (disposing) {
 				try {
 					Cleanup();
 				} finally {

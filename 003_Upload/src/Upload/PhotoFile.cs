@@ -14,14 +14,13 @@ namespace Upload
 		
 		public PhotoFile(string src)
 		{
-		    FileInfo tmpfile = new FileInfo(src);
-			_finfo = tmpfile;
+			_finfo = new FileInfo(src);
 			// FullName resolves a relative src against the current directory.
-			_path = tmpfile.FullName;
+			_path = _finfo.FullName;
 		}
 		
 		~PhotoFile() {
-			try { Cleanup(); } finally { }
+			Cleanup();
 		}
 		
 		void Cleanup() {
@@ -33,9 +32,7 @@ namespace Upload
 		public static bool Avail(string fileName)
 		{
 			FileInfo file =  new FileInfo(fileName);
-			try {
-				return file.Exists && file.Extension.ToLower().Equals(MPO_FILE_EXT_STR);
-			} finally { }
+			return file.Exists && file.Extension.ToLower().Equals(MPO_FILE_EXT_STR);
 		}
 		
 		public FileInfo File { get { return _finfo; } }
@@ -43,8 +40,8 @@ namespace Upload
 	
 		public Exception Error { get { return error; } set { error = value; } }
 	
-		protected virtual void Dispose(bool e) {
-			if (!e) Cleanup();
+		protected virtual void Dispose(bool disposing) {
+			if (!disposing) Cleanup();
 		}
 		
 		public void Dispose() {

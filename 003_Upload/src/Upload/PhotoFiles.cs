@@ -18,7 +18,7 @@ namespace Upload
 			_tmpdir = tmpdir;
 		}
 		~PhotoFiles() {
-			try { Cleanup(); } finally { }
+			Cleanup();
 		}
 		
 		void Cleanup() {
@@ -58,8 +58,8 @@ namespace Upload
 			return this[index];
 		}
 		
-		protected virtual void Dispose(bool e) {
-			if (e) {
+		protected virtual void Dispose(bool disposing) {
+			if (disposing) {
 				Cleanup();
 			} else {
 				CloseThread();

@@ -82,8 +82,8 @@ namespace Upload.FOS_3D_Lib {
 		/// <summary>
 		/// Both branches run Cleanup, so the finalizer path does the same work as Dispose.
 		/// </summary>
-		protected virtual void Dispose(bool e){
-			if (e) {
+		protected virtual void Dispose(bool disposing){
+			if (disposing) {
 				Cleanup();
 			} else {
 				Cleanup();
