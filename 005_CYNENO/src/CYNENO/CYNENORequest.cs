@@ -77,16 +77,14 @@ namespace CYNENO
         /// <returns>ギャラリー情報リスト</returns>
         public static GalleryData[] executeZaltaniaGallery(string sessid, string session_name, Dictionary<string, object> option)
         {
-            string key;
             Dictionary<string, object> requestDic = null;
             string requestStr = null;
             
             requestDic = CYNENORequest.createCommonParam("zaltania.gallery", sessid);
             if (option != null && 0 < option.Count)
             {
-                foreach (string _key in option.Keys)
+                foreach (string key in option.Keys)
                 {
-                    key = _key;
                     requestDic.Add(key, option[key]);
                 }
             }
@@ -163,7 +161,6 @@ namespace CYNENO
         {
             Dictionary<string, object> requestDic = null;
             string requestStr = null;
-            string key = null;
 
             requestDic = CYNENORequest.createCommonParam("zaltania.register", sessid);
             requestDic.Add("email", email);
@@ -172,9 +169,8 @@ namespace CYNENO
 
             if (option != null && 0 < option.Count)
             {
-                foreach (string _key in option.Keys)
+                foreach (string key in option.Keys)
                 {
-                    key = _key;
                     requestDic.Add(key, option[key]);
                 }
             }
@@ -218,43 +214,36 @@ namespace CYNENO
         /// </summary>
         /// <param name="sessid">セッションID</param>
         /// <param name="session_name">セッション名</param>
-        /// <param name="uploatTargetPath">ファイルパス</param>
+        /// <param name="uploadTargetPath">ファイルパス</param>
         /// <param name="option">追加パラメーター</param>
         /// <returns>アップロード結果</returns>
-        public static UploadImageData executeZaltaniaUploadimage(string sessid, string session_name, string uploatTargetPath, Dictionary<string, object> option)
+        public static UploadImageData executeZaltaniaUploadimage(string sessid, string session_name, string uploadTargetPath, Dictionary<string, object> option)
         {
             UploadImageData responseData;
             Dictionary<string, object> requestDic = null;
             string requestStr = null;
             DataContractJsonSerializer serializerPhoto = null;
-            MemoryStream stream1 = null;
+            MemoryStream photoStream = null;
             string photoStr = null;
 
             string boundary;
             UploadImageRequest photoData = null;
-            serializerPhoto = null;
-            stream1 = null;
-            photoStr = null;
-            
 
             // 画像のデータ化
-            photoData = CYNENORequest.getPhotoData(uploatTargetPath);
+            photoData = CYNENORequest.getPhotoData(uploadTargetPath);
             // post data
             serializerPhoto = new DataContractJsonSerializer(typeof(UploadImageRequest));
-            stream1 = null;
-            photoStr = null;
             try
             {
-                stream1 = new MemoryStream();
-                serializerPhoto.WriteObject(stream1, photoData);
-                photoStr = Encoding.UTF8.GetString(stream1.ToArray());
+                photoStream = new MemoryStream();
+                serializerPhoto.WriteObject(photoStream, photoData);
+                photoStr = Encoding.UTF8.GetString(photoStream.ToArray());
             }
             finally
             {
-                stream1.Close();
+                photoStream.Close();
             }
             boundary = System.Environment.TickCount.ToString();
-            requestDic = null;
         
             requestDic = CYNENORequest.createCommonParam("zaltania.uploadimage", sessid);
             requestDic.Add("photo", photoStr);
@@ -303,15 +292,7 @@ namespace CYNENO
         /// <returns>デシリアライズされた結果情報オブジェクト</returns>
         private static SystemConnectResponse sendConnectRequest(string param)
         {
-            SystemConnectResponse resObj;
-            object objSend = null;
-            
-            resObj = null;
-
-            objSend = CYNENORequest.sendRequest(param, typeof(SystemConnectResponse), 0, null, null);
-            resObj = objSend as SystemConnectResponse;
-
-            return resObj;
+            return CYNENORequest.sendRequest(param, typeof(SystemConnectResponse), 0, null, null) as SystemConnectResponse;
         }
 
         #region sendEchoRequest
@@ -325,15 +306,7 @@ namespace CYNENO
         /// <returns>レスポンスパラメータ</returns>
         private static EchoResponse sendEchoRequest(string param, string sessid, string session_name)
         {
-            EchoResponse resObj;
-            object objSend = null;
-            
-            resObj = null;
-
-            objSend = CYNENORequest.sendRequest(param, typeof(EchoResponse), 1, sessid, session_name);
-            resObj = objSend as EchoResponse;
-
-            return resObj;
+            return CYNENORequest.sendRequest(param, typeof(EchoResponse), 1, sessid, session_name) as EchoResponse;
         }
 
         #endregion
@@ -349,15 +322,7 @@ namespace CYNENO
         /// <returns>レスポンスパラメータ</returns>
         private static GalleryResponse sendGalleryRequest(string param, string sessid, string session_name)
         {
-            GalleryResponse resObj;
-            object objSend = null;
-            
-            resObj = null;
-
-            objSend = CYNENORequest.sendRequest(param, typeof(GalleryResponse), 2, sessid, session_name);
-            resObj = objSend as GalleryResponse;
-
-            return resObj;
+            return CYNENORequest.sendRequest(param, typeof(GalleryResponse), 2, sessid, session_name) as GalleryResponse;
         }
 
         #endregion
@@ -373,15 +338,7 @@ namespace CYNENO
         /// <returns>レスポンスパラメータ</returns>
         private static SystemConnectData sendLoginRequest(string param, string sessid, string session_name)
         {
-            SystemConnectData resObj;
-            object objSend = null;
-            
-            resObj = null;
-
-            objSend = CYNENORequest.sendRequest(param, typeof(SystemConnectData), 3, sessid, session_name);
-            resObj = objSend as SystemConnectData;
-
-            return resObj;
+            return CYNENORequest.sendRequest(param, typeof(SystemConnectData), 3, sessid, session_name) as SystemConnectData;
         }
 
         #endregion
@@ -397,15 +354,7 @@ namespace CYNENO
         /// <returns>レスポンスパラメータ</returns>
         private static ModelsResponse sendModelsRequest(string param, string sessid, string session_name)
         {
-            ModelsResponse resObj;
-            object objSend = null;
-            
-            resObj = null;
-
-            objSend = CYNENORequest.sendRequest(param, typeof(ModelsResponse), 4, sessid, session_name);
-            resObj = objSend as ModelsResponse;
-
-            return resObj;
+            return CYNENORequest.sendRequest(param, typeof(ModelsResponse), 4, sessid, session_name) as ModelsResponse;
         }
 
         #endregion
@@ -421,15 +370,7 @@ namespace CYNENO
         /// <returns>レスポンスパラメータ</returns>
         private static RegisterResponse sendRegisterRequest(string param, string sessid, string session_name)
         {
-            RegisterResponse resObj;
-            object objSend = null;
-            
-            resObj = null;
-
-            objSend = CYNENORequest.sendRequest(param, typeof(RegisterResponse), 5, sessid, session_name);
-            resObj = objSend as RegisterResponse;
-
-            return resObj;
+            return CYNENORequest.sendRequest(param, typeof(RegisterResponse), 5, sessid, session_name) as RegisterResponse;
         }
 
         #endregion
@@ -445,15 +386,7 @@ namespace CYNENO
         /// <returns>レスポンスパラメータ</returns>
         private static ReviewsResponse sendReviewsRequest(string param, string sessid, string session_name)
         {
-            ReviewsResponse resObj;
-            object objSend = null;
-            
-            resObj = null;
-
-            objSend = CYNENORequest.sendRequest(param, typeof(ReviewsResponse), 6, sessid, session_name);
-            resObj = objSend as ReviewsResponse;
-
-            return resObj;
+            return CYNENORequest.sendRequest(param, typeof(ReviewsResponse), 6, sessid, session_name) as ReviewsResponse;
         }
 
         #endregion
@@ -478,10 +411,10 @@ namespace CYNENO
             StreamReader sr;
             byte[] paramBytes;
             StringBuilder sb;
-            string apiuurl;
+            string apiUrl;
             BelveDorManager rm = null;
 
-            apiuurl = null;
+            apiUrl = null;
             request = null;
             paramBytes = null;
             sb = null;
@@ -497,13 +430,13 @@ namespace CYNENO
             Exception e = null;
 
             rm = BelveDorManager.GetInstance();
-            apiuurl = "https://www.photoservice.example/cyneno";
+            apiUrl = "https://www.photoservice.example/cyneno";
             if (rm.GetString("APIURL") != "")
             {
-                apiuurl = rm.GetString("APIURL");
+                apiUrl = rm.GetString("APIURL");
             }
 
-            request = WebRequest.Create(apiuurl + "/zaltania.uploadimage.json") as HttpWebRequest;
+            request = WebRequest.Create(apiUrl + "/zaltania.uploadimage.json") as HttpWebRequest;
             request.Method = "POST";
             request.ContentType = "application/json";
             paramBytes = Encoding.UTF8.GetBytes(param);
@@ -597,14 +530,14 @@ namespace CYNENO
         {
             StringBuilder wk = null;
             wk = new StringBuilder();
-            string apiuurl;
+            string apiUrl;
             string methodType;
             HttpWebRequest request;
             Stream reqStream, reqStream2;   // 送信
             MemoryStream memStream;         // 受信
             string responseStr;
 
-            apiuurl = null;
+            apiUrl = null;
             methodType = null;
             request = null;
             responseStr = null;
@@ -620,12 +553,12 @@ namespace CYNENO
 
             BelveDorManager rm;
             rm = BelveDorManager.GetInstance();
-            apiuurl = "https://www.photoservice.example/cyneno";
+            apiUrl = "https://www.photoservice.example/cyneno";
             if (rm.GetString("APIURL") != "")
             {
-                apiuurl = rm.GetString("APIURL");
+                apiUrl = rm.GetString("APIURL");
             }
-            wk.Append(apiuurl);
+            wk.Append(apiUrl);
             methodType = "POST";
 
             switch (method)
@@ -810,15 +743,12 @@ namespace CYNENO
         /// <returns>送信パラメータ</returns>
         private static string convertToRequestString(Dictionary<string, object> requestDic)
         {
-            string key;
             StringBuilder wk = null;
 
-            key = null;
             wk = new StringBuilder();
 
-            foreach (string _key in requestDic.Keys)
+            foreach (string key in requestDic.Keys)
             {
-                key = _key;
                 wk.Append(key).Append("=").Append(Uri.EscapeDataString(Convert.ToString(requestDic[key]))).Append("&");
             }
             
@@ -848,17 +778,13 @@ namespace CYNENO
         /// <returns>送信パラメータ(json形式)</returns>
         private static string convertToJsonString(Dictionary<string, object> requestDic)
         {
-            string key;
             StringBuilder wk = null;
 
-            key = null;
             wk = new StringBuilder();
             wk.Append("{");
 
-            foreach (string _key in requestDic.Keys)
+            foreach (string key in requestDic.Keys)
             {
-                key = _key;
-
                 if (key == "photo")
                 {
                     wk.Append("\"").Append(key).Append("\"").Append(":").Append(requestDic[key]).Append(",");
@@ -890,7 +816,6 @@ namespace CYNENO
             // エンコードした形式の写真データを取得
             int fileSize = 0;
             string output = null;
-            UploadImageRequest photodata;
             fst = null;
             UploadImageRequest result = null;
             byte[] fsB = null;
@@ -929,9 +854,7 @@ namespace CYNENO
             result.filename = Path.GetFileName(uploadTargetPath);
             result.filesize = fileSize;
 
-            photodata = result;
-
-            return photodata;
+            return result;
         }
 
         #endregion
@@ -946,7 +869,7 @@ namespace CYNENO
             //レスポンスチェック
             DataContractJsonSerializer ser = null;
             MemoryStream memStream = null;
-            ErrorResponse1 errorData = null;
+            ErrorTextResponse errorData = null;
             
             memStream = null;
             errorData = null;
@@ -954,9 +877,9 @@ namespace CYNENO
             try
             {
                 // 戻り値エラーの場合は、エラー情報をシリアライズして、戻す
-                ser = new DataContractJsonSerializer(typeof(ErrorResponse1));
+                ser = new DataContractJsonSerializer(typeof(ErrorTextResponse));
                 memStream = new MemoryStream(Encoding.UTF8.GetBytes(responseStr));
-                errorData = ser.ReadObject(memStream) as ErrorResponse1;
+                errorData = ser.ReadObject(memStream) as ErrorTextResponse;
                 throw new Exception(errorData.data);
             }
             finally
@@ -983,16 +906,16 @@ namespace CYNENO
         {
             DataContractJsonSerializer ser = null;
             MemoryStream memStream = null;
-            ErrorResponse2 errorData = null;
+            ErrorMessageResponse errorData = null;
 
             memStream = null;
             errorData = null;
 
             try
             {
-                ser = new DataContractJsonSerializer(typeof(ErrorResponse2));
+                ser = new DataContractJsonSerializer(typeof(ErrorMessageResponse));
                 memStream = new MemoryStream(Encoding.UTF8.GetBytes(responseStr));
-                errorData = ser.ReadObject(memStream) as ErrorResponse2;
+                errorData = ser.ReadObject(memStream) as ErrorMessageResponse;
 
                 if (errorData.error != null && errorData.error == "true")
                 {
@@ -1050,8 +973,8 @@ namespace CYNENO
             builder.Append(method);
 
             byte[] hmsha256Byte = Encoding.UTF8.GetBytes(builder.ToString());
-            HMACSHA256 gf256 = new HMACSHA256(Encoding.UTF8.GetBytes("YOUR_HMAC_KEY"));
-            byte[] pb = gf256.ComputeHash(hmsha256Byte);
+            HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes("YOUR_HMAC_KEY"));
+            byte[] pb = hmac.ComputeHash(hmsha256Byte);
 
             StringBuilder strBuilder = new StringBuilder();
             foreach (byte b in pb)

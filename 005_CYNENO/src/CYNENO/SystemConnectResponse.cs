@@ -13,8 +13,8 @@ namespace CYNENO
         private SystemConnectData _data;
 
         /// <summary>
-        /// Typed bool; a reply whose "#error" holds a string matches ErrorResponse1 or
-        /// ErrorResponse2 instead.
+        /// Typed bool; a reply whose "#error" holds a string matches ErrorTextResponse or
+        /// ErrorMessageResponse instead.
         /// </summary>
         [DataMember(Name = "#error")]
         public bool error

@@ -97,17 +97,13 @@ namespace Upload
             FileInfo fi = null;
 
             fi = new FileInfo(fileName);
-            try
+            if (fi.Exists)
             {
-                if (fi.Exists)
+                if (fi.Extension.ToLower().Equals(JPEG_FILE_EXT_STR) || fi.Extension.ToLower().Equals(JPG_FILE_EXT_STR))
                 {
-                    if (fi.Extension.ToLower().Equals(JPEG_FILE_EXT_STR) || fi.Extension.ToLower().Equals(JPG_FILE_EXT_STR))
-                    {
-                        return true;
-                    }
+                    return true;
                 }
             }
-            finally { }
             return false;
         }
 
@@ -124,7 +120,7 @@ namespace Upload
             Image oimg;
             FileStream st;
             System.Drawing.Bitmap resize, resize2;
-            string nhoge = null;
+            string resultPath = null;
             byte[] fsBytes;
             MemoryStream ms = null;
             st = null;
@@ -136,7 +132,7 @@ namespace Upload
             fsBytes = null;
             resize2 = null;
 
-            nhoge = filename;
+            resultPath = filename;
             ms = null;
             st = null;
             // 変換するファイル名を設定。
@@ -192,7 +188,7 @@ namespace Upload
                     resize.Save(sw, oimg.RawFormat);
                     resize.Dispose();
 
-                    nhoge = RenameFilename(orgFileName, tmpdir);
+                    resultPath = RenameFilename(orgFileName, tmpdir);
 
                     workms = new MemoryStream();
 
@@ -220,7 +216,7 @@ namespace Upload
                     resize2 = Image.FromStream(workms) as Bitmap;
 
                     // とりあえずリサイズしたファイル名として一時フォルダに保存。
-                    resize2.Save(nhoge, oimg.RawFormat);
+                    resize2.Save(resultPath, oimg.RawFormat);
                     resize2.Dispose();
                     workms.Close();
 
@@ -240,7 +236,7 @@ namespace Upload
                 oimg.Dispose();
             }
 
-            return nhoge;
+            return resultPath;
         }
 
         /// <summary>
@@ -292,32 +288,32 @@ namespace Upload
 
         public static string RenameFilename(string orgFileName, string tmpdir)
         {
-            string nhoge = null;
+            string newPath = null;
             string orgName = null;
             int i = 1;
 
             FileInfo fi = null;
             FileInfo fi2 = null;
 
-            nhoge = Path.Combine(tmpdir, orgFileName);
-            fi2 = new FileInfo(nhoge);
+            newPath = Path.Combine(tmpdir, orgFileName);
+            fi2 = new FileInfo(newPath);
 
             while (fi2.Exists)
             {
                 i++;
                 if (i > 1028)
                 {
-                    nhoge = null;
+                    newPath = null;
                     break;
                 }
                 fi = new FileInfo(orgFileName);
                 orgName = fi.Name;
                 orgName = orgName.Substring(0, orgName.Length - fi.Extension.Length);
-                nhoge = Path.Combine(tmpdir, orgName + "_" + i + fi.Extension);
-                fi2 = new FileInfo(nhoge);
+                newPath = Path.Combine(tmpdir, orgName + "_" + i + fi.Extension);
+                fi2 = new FileInfo(newPath);
             }
 
-            return nhoge;
+            return newPath;
         }
         #endregion
 

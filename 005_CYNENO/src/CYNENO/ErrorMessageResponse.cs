@@ -3,13 +3,13 @@ using System.Runtime.Serialization;
 namespace CYNENO
 {
     /// <summary>
-    /// Error reply in which both "#error" and "#data" are plain strings.
+    /// Error reply in which "#data" is an object carrying "#message" rather than a plain string.
     /// </summary>
     [DataContract()]
-    public class ErrorResponse1
+    public class ErrorMessageResponse
     {
         private string _error;
-        private string _data;
+        private ErrorString _data;
 
         [DataMember(Name = "#error")]
         public string error
@@ -18,7 +18,7 @@ namespace CYNENO
             set { _error = value; }
         }
         [DataMember(Name = "#data")]
-        public string data
+        public ErrorString data
         {
             get { return _data; }
             set { _data = value; }

@@ -3,13 +3,13 @@ using System.Runtime.Serialization;
 namespace CYNENO
 {
     /// <summary>
-    /// Error reply in which "#data" is an object carrying "#message" rather than a plain string.
+    /// Error reply in which both "#error" and "#data" are plain strings.
     /// </summary>
     [DataContract()]
-    public class ErrorResponse2
+    public class ErrorTextResponse
     {
         private string _error;
-        private ErrorString _data;
+        private string _data;
 
         [DataMember(Name = "#error")]
         public string error
@@ -18,7 +18,7 @@ namespace CYNENO
             set { _error = value; }
         }
         [DataMember(Name = "#data")]
-        public ErrorString data
+        public string data
         {
             get { return _data; }
             set { _data = value; }
