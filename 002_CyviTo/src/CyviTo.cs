@@ -112,7 +112,7 @@ namespace CyviTo
             // carries the session id.
             if(sessionID.Length < 1)
             {
-                this.errorMessage = Strings.SERSSION_ERROR;
+                this.errorMessage = Strings.SESSION_ERROR;
                 return -1;
             }
 
@@ -172,7 +172,6 @@ namespace CyviTo
                 // サーバからのレスポンス処理
                 httpResp = (HttpWebResponse)httpReq.GetResponse();
                 string resStr = "";
-                using (Stream resStream = httpResp.GetResponseStream())
                 using (StreamReader sr = new StreamReader(httpResp.GetResponseStream(), Encoding.UTF8))
                 {
                     resStr = sr.ReadToEnd();

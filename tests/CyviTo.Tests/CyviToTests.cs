@@ -51,7 +51,7 @@ public class CyviToTests : System.IDisposable
         Assert.Equal(-1, client.UploadFile("", service.Url + "/receive"));
         Assert.Equal(CyviTo.Strings.FILENAME_ERROR, client.ErrorMessage);
         Assert.Equal(-1, client.UploadFile("a.mpo", service.Url + "/receive"));
-        Assert.Equal(CyviTo.Strings.SERSSION_ERROR, client.ErrorMessage);
+        Assert.Equal(CyviTo.Strings.SESSION_ERROR, client.ErrorMessage);
         client.SessionID = "s1";
         Assert.Equal(-1, client.UploadFile("a.mpo", ""));
         Assert.Equal(CyviTo.Strings.UPLOAD_ERROR, client.ErrorMessage);
