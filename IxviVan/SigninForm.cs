@@ -110,8 +110,7 @@ namespace IxviVan
 			if (disposing) {
 				try {
 					if (components != null) {
-						if (components != null) 
-							components.Dispose();
+						components.Dispose();
 						components = null;
 					}
 				}
@@ -344,9 +343,6 @@ namespace IxviVan
 		/// <param name="e">EventArgs</param>
 		private void Register_Click(object sender, EventArgs e)
 		{
-			BelveDor.BelveDorManager message = null;
-
-			message = BelveDor.BelveDorManager.GetInstance();
 			this.ChangeButtonImage(this.Register, 2);
 			this.ClickTimer.Start();
 
@@ -478,7 +474,6 @@ namespace IxviVan
 			Image imageDown = null;
 
 			Control[] arrayControl = null;
-			Control ctrl = null;
 
 			manager = BelveDor.BelveDorManager.GetInstance();
 
@@ -513,8 +508,7 @@ namespace IxviVan
 			// the background PictureBox, which keeps its position relative to the form's client
 			// area.
 			Controls.CopyTo(arrayControl, 0);
-			foreach (Control arrayCtrl in arrayControl) {
-				ctrl = arrayCtrl as Control;
+			foreach (Control ctrl in arrayControl) {
 				if (ctrl != this.background) {
 					ctrl.Parent = this.background;
 
@@ -554,18 +548,15 @@ namespace IxviVan
 			}
 
 			if (imageUp != null) {
-				if (imageUp != null)
-					imageUp.Dispose();
+				imageUp.Dispose();
 				imageUp = null;
 			}
 			if (imageOver != null) {
-				if (imageOver != null)
-					imageOver.Dispose();
+				imageOver.Dispose();
 				imageOver = null;
 			}
 			if (imageDown != null) {
-				if (imageDown != null)
-					imageDown.Dispose();
+				imageDown.Dispose();
 				imageDown = null;
 			}
 
@@ -589,18 +580,15 @@ namespace IxviVan
 			}
 
 			if (imageUp != null) {
-				if (imageUp != null)
-					imageUp.Dispose();
+				imageUp.Dispose();
 				imageUp = null;
 			}
 			if (imageOver != null) {
-				if (imageOver != null)
-					imageOver.Dispose();
+				imageOver.Dispose();
 				imageOver = null;
 			}
 			if (imageDown != null) {
-				if (imageDown != null)
-					imageDown.Dispose();
+				imageDown.Dispose();
 				imageDown = null;
 			}
 			// Set Link

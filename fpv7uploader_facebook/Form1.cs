@@ -59,7 +59,7 @@ namespace fpv7uploader_facebook
 				// ------------------
 				// リサイズボックス調整
 				// ------------------
-				this.Description.Height   = (int)(this.FontHeight * 108 / 15 + 6);
+				this.Description.Height   = this.FontHeight * 108 / 15 + 6;
 				
 				// -----------------------
 				// ユーザー向けメッセージ

@@ -206,15 +206,10 @@ namespace fpv7uploader_facebook
 			// ------------------------------
 			{
 				Control ctl;
-				Control[] orgCtrls = null;
-
-				{
-					// The controls are copied first because reparenting removes them from
-					// this.Controls while the loop is running.
-					Control[] work = new Control[this.Controls.Count];
-					this.Controls.CopyTo(work, 0);
-					orgCtrls = work;
-				}
+				// The controls are copied first because reparenting removes them from
+				// this.Controls while the loop is running.
+				Control[] orgCtrls = new Control[this.Controls.Count];
+				this.Controls.CopyTo(orgCtrls, 0);
 				
 				for (int i = 0; i < orgCtrls.Length; i++)
 				{

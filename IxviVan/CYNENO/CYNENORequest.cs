@@ -472,7 +472,7 @@ namespace CYNENO
                 response = request.GetResponse() as HttpWebResponse;
 
                 ser = new DataContractJsonSerializer(typeof(UploadImageResponse));
-                sr = new StreamReader(((HttpWebResponse)response).GetResponseStream());
+                sr = new StreamReader(response.GetResponseStream());
                 responseStr = sr.ReadLine();
 
                 memStream = new MemoryStream(Encoding.UTF8.GetBytes(responseStr));
