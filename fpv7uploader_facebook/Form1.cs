@@ -294,16 +294,11 @@ namespace fpv7uploader_facebook
 			// ------------------------------
 			{
 				Control ctl;
-				Control[] orgCtrls = null;
-
-				{
-					// The controls are copied out first because setting Parent removes each
-					// control from this.Controls, which would shift the collection during the
-					// loop.
-					Control[] work = new Control[this.Controls.Count];
-					this.Controls.CopyTo(work, 0);
-					orgCtrls = work;
-				}
+				// The controls are copied out first because setting Parent removes each
+				// control from this.Controls, which would shift the collection during the
+				// loop.
+				Control[] orgCtrls = new Control[this.Controls.Count];
+				this.Controls.CopyTo(orgCtrls, 0);
 				
 				for (int i = 0; i < orgCtrls.Length; i++)
 				{
