@@ -99,8 +99,8 @@ namespace BeltaLia
                     // ۑ
                     manager.Terminate();
 
-                    // manager was assigned before the try, so this check always passes. Terminate runs
-                    // before Dispose, also when the conversion throws.
+                    // manager was assigned before the try, so this check always passes. Terminate
+                    // runs before Dispose, also when the conversion throws.
                     if (manager != null)
                     {
                         ((IDisposable)manager).Dispose();
